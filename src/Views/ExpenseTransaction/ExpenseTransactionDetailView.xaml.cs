@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ZXing;
+
+namespace PoutryApps.Views.ExpenseTransaction
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ExpenseTransactionDetailView : ContentPage
+    {
+        public ExpenseTransactionDetailView()
+        {
+            // Builds the XAML controls; their bindings resolve against the page's BindingContext.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using PoutrySharedViewModels.Languages;
+
+namespace PoutryApps.Views.Feed.FeedPrice{
+    [XamlCompilation( XamlCompilationOptions.Compile )]
+    public partial class FeedPriceStandardDetailView : ContentPage{		
+		
+        public FeedPriceStandardDetailView(){
+            // Styles and NumberConverter must exist in app resources, or loading throws.
+            InitializeComponent();
+        }
+    }
+}

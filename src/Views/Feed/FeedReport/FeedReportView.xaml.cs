@@ -1,0 +1,23 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using PoutryApps.Controls;
+using PoutrySharedViewModels.Languages;
+using PoutryApps.Converters;
+using PoutryApps.ViewModels.Feed.FeedReport;
+using PoutrySharedViewModels.Models;
+
+namespace PoutryApps.Views.Feed.FeedReport
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FeedReportView : ContentPage
+    {
+        public FeedReportView()
+        {
+            InitializeComponent();
+            // Every XAML binding (house list, selected house, feed rows, total weight) resolves
+            // against this view model.
+            BindingContext = new ViewModels.Feed.FeedReport.FeedReportViewModel(this);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using PoutrySharedViewModels.Languages;
+
+namespace PoutryApps.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MedicationDetailView : ContentPage
+    {
+        /// <summary>
+        /// Sets no BindingContext, so bound fields stay empty until one is assigned.
+        /// </summary>
+        public MedicationDetailView()
+        {
+            InitializeComponent();
+        }
+    }
+}
