@@ -1,0 +1,16 @@
+using System;
+
+namespace PoutrySharedViewModels.Dto
+{
+    public class FeedOutDto
+    {
+        public string Guid { get; set; }
+        public string FarmHouseGuid { get; set; }
+        public DateTime EventDate { get; set; }
+        public string FeedGuid { get; set; }
+        public string FeedCode { get; set; }
+        public string FeedName { get; set; }
+        public double TotalWeight { get; set; }
+        public string Note { get; set; }
+    }
+}

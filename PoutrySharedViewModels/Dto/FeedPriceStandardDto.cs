@@ -1,0 +1,15 @@
+using System;
+
+namespace PoutrySharedViewModels.Dto
+{
+    public class FeedPriceStandardDto
+    {
+        public string Guid { get; set; }
+        public string FarmGuid { get; set; }
+        public string FeedGuid { get; set; }
+        public string FeedCode { get; set; }
+        public string FeedName { get; set; }
+        public decimal FeedPrice { get; set; }
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PoutrySharedViewModels.Respone
+{
+    public class ChangePasswordResponse
+    {
+        public bool Result { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PoutrySharedViewModels.Respone
+{
+    public class FarmHouseBaseResponse
+    {
+        public string HouseGuid { get; set; }
+        public string HouseName { get; set; }
+        public double Area { get; set; }
+        public double Deep { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PoutryApps.Models
+{
+    public class GlobalLocationModel
+    {
+        public string LocationCode { get; set; }
+        public string LocationName { get; set; }
+    }
+}
