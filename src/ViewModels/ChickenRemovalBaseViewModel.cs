@@ -1,10 +1,8 @@
-using PoutrySharedViewModels;
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;
 using PoutryApps.ViewModels;
-using PoutryApps.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,7 @@
-using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;
 using PoutryApps.ViewModels;
-using PoutryApps.ViewModels.Base;
 using System;
 using System.Text;
 using System.Windows.Input;

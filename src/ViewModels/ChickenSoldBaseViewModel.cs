@@ -1,11 +1,9 @@
 using PoutrySharedViewModels.Dto;
 using PoutryApps.Builders;
-using PoutryApps.Helpers;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;
 using PoutryApps.ViewModels;
-using PoutryApps.ViewModels.Base;
 using PoutryApps.Views;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Media.Abstractions;

@@ -1,8 +1,6 @@
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
-using PoutryApps.Services.Navigation;
-using PoutryApps.Services.UI;
 using PoutryApps.Views;
 using System;
 using System.Collections.ObjectModel;

@@ -2,8 +2,6 @@ using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;
-using PoutryApps.Services.Navigation;
-using PoutryApps.Services.UI;
 using System;
 using System.Text;
 using System.Threading.Tasks;

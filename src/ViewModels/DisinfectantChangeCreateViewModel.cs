@@ -1,13 +1,7 @@
 using Newtonsoft.Json;
-using PoutryApps.Abstractions;
-using PoutryApps.Builders;
-using PoutryApps.Converters;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
-using PoutryApps.Services.Exception;
 using PoutryApps.Services.General;
-using PoutryApps.Services.Navigation;
-using PoutryApps.Services.Report;
 using System;
 using System.Text;
 using System.Windows.Input;

@@ -1,10 +1,8 @@
 using Newtonsoft.Json;
-using PoutryApps.Abstractions;
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;
-using PoutryApps.Services.Navigation;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

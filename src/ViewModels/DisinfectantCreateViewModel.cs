@@ -1,11 +1,5 @@
 using Newtonsoft.Json;
-using PoutryApps.Abstractions;
-using PoutryApps.Builders;
-using PoutryApps.Converters;
 using PoutryApps.Models;
-using PoutryApps.Services.Exception;
-using PoutryApps.Services.Navigation;
-using PoutryApps.Services.Report;
 using System;
 using System.Text;
 using System.Windows.Input;

@@ -28,7 +28,7 @@ namespace PoutryApps.ViewModels
                 if (await IsModelValid() && _connectionService.IsConnected)
                 {
                     IsBusy = true;
-                    EnterHouseDisinfectionModel enterHouseDisinfection = await _enterHouseDisinfectionService.CreateEnterHouseDisinfectionAsync(EnterHouseDisinfectionModel);
+                    var enterHouseDisinfection = await _enterHouseDisinfectionService.CreateEnterHouseDisinfectionAsync(EnterHouseDisinfectionModel);
                     // Copies the server-assigned Guid onto the local model before it is broadcast,
                     // so the list holds a record that can later be edited or deleted.
                     Guid = enterHouseDisinfection.Guid;

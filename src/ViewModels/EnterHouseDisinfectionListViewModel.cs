@@ -1,4 +1,3 @@
-using Plugin.FirebasePushNotification;
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;

@@ -1,4 +1,3 @@
-using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using System;
@@ -31,7 +30,7 @@ namespace PoutryApps.ViewModels
                 {
                     IsBusy = true;
 
-                    FeedInModel newFeedInModel = await _feedInService.CreateFeedInAsync(FeedInModel);
+                    var newFeedInModel = await _feedInService.CreateFeedInAsync(FeedInModel);
 
                     //Set primary key
                     Guid = newFeedInModel.Guid;

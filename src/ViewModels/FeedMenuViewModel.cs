@@ -1,8 +1,6 @@
 using PoutryApps.Views;
-using Rg.Plugins.Popup.Services;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Plugin.FirebasePushNotification;
 using Xamarin.Essentials;
 
 namespace PoutryApps.ViewModels

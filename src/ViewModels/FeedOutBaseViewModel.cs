@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;

@@ -1,5 +1,3 @@
-using Acr.UserDialogs;
-using PoutryApps.Builders;
 using PoutryApps.Models;
 using System;
 using System.Windows.Input;

@@ -1,4 +1,3 @@
-using Acr.UserDialogs;
 using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;

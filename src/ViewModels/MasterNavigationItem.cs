@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using PoutryApps.Enumerations;
-using PoutryApps.Builders;
 using PoutryApps.Services.General;
 
 namespace PoutryApps.ViewModels

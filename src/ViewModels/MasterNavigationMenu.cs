@@ -7,7 +7,6 @@ using System;
 using PoutryApps.Views.Farm;
 using PoutryApps.Enumerations;
 using PoutryApps.Views.Reports;
-using PoutryApps.Constants;
 using PoutryApps.Builders;
 using PoutryApps.Services.General;
 

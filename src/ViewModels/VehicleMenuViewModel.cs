@@ -1,4 +1,3 @@
-using PoutryApps.Services.Navigation;
 using PoutryApps.Views;
 using System;
 using System.Windows.Input;

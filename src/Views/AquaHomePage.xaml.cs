@@ -1,5 +1,3 @@
-using Plugin.FirebasePushNotification;
-using PoutryApps.CommonClass;
 using PoutryApps.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,4 @@
-using PoutrySharedViewModels.Services.Auth;
 using PoutryApps.ViewModels;
-using PoutrySharedViewModels.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

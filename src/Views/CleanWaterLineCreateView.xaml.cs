@@ -1,8 +1,6 @@
-using PoutrySharedViewModels.Services.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PoutryApps.ViewModels;
-using PoutrySharedViewModels.Languages;
 
 namespace PoutryApps.Views
 {

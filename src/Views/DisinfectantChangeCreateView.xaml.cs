@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PoutrySharedViewModels.Languages;
 using PoutryApps.ViewModels;
 
 namespace PoutryApps.Views

@@ -1,8 +1,5 @@
 using PoutryApps.Services;
 using PoutryApps.ViewModels;
-using PoutrySharedViewModels.Languages;
-using PoutrySharedViewModels.Model;
-using PoutrySharedViewModels.Repository;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

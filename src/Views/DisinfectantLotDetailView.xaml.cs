@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PoutrySharedViewModels.ViewModels;
 using Xamarin.Forms.Internals;
-using PoutrySharedViewModels.Languages;
 
 namespace PoutryApps.Views
 {

@@ -1,5 +1,4 @@
 using PoutryApps.ViewModels;
-using PoutrySharedViewModels.Services.Sqlite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace PoutryApps.Views

@@ -1,4 +1,3 @@
-using PoutryApps.Controls;
 using PoutryApps.ViewModels;
 using PoutryApps.ViewModels.Disinfectant;
 using Xamarin.Forms;

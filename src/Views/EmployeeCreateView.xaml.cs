@@ -1,15 +1,6 @@
-using PoutryApps.Controls;
 using PoutryApps.Services;
-using PoutrySharedViewModels;
-using PoutrySharedViewModels.Converters;
-using PoutrySharedViewModels.Enums;
-using PoutrySharedViewModels.Languages;
-using PoutrySharedViewModels.Models;
-using PoutrySharedViewModels.Translaters;
-using PoutrySharedViewModels.Validators;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PoutrySharedViewModels.Controles.MyEntryCustomRenderValidator;
 
 namespace PoutryApps.Views
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PoutryApps.ViewModels;
-using ZXing.Net.Mobile.Forms;
 
 namespace PoutryApps.Views
 {

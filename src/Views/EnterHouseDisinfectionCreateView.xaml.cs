@@ -1,10 +1,5 @@
-using PoutrySharedViewModels.Languages;
-using PoutryApps.Helpers.Models;
-using PoutrySharedViewModels.ViewModels;
-using PoutrySharedViewModels.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PoutrySharedViewModels.Services;
 using PoutryApps.ViewModels;
 
 namespace PoutryApps.Views

@@ -1,7 +1,4 @@
 using PoutryApps.ViewModels;
-using PoutryApps.Views.Disinfection.AddEnterHouseDisinfection;
-using PoutrySharedViewModels.Languages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
-using PoutrySharedViewModels.Languages;
 using PoutryApps.ViewModels;
 
 namespace PoutryApps.Views

@@ -1,6 +1,5 @@
 using PoutryApps.ViewModels;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 
 namespace PoutryApps.Views

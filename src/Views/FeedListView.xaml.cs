@@ -1,5 +1,4 @@
 using PoutryApps.ViewModels;
-using Rg.Plugins.Popup.Services;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

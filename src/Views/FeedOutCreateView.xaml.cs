@@ -1,5 +1,4 @@
 using PoutryApps.ViewModels;
-using PoutrySharedViewModels.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using PoutrySharedViewModels.ViewModels.Feed.FeedOut;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

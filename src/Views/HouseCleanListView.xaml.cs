@@ -1,4 +1,3 @@
-using PoutrySharedViewModels.Languages;
 using PoutryApps.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

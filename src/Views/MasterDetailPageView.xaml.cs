@@ -1,4 +1,5 @@
 using PoutryApps.Builders;
+using PoutryApps.Enumerations;
 using PoutryApps.Services.General;
 using PoutryApps.ViewModels;
 using Plugin.FirebasePushNotification;
@@ -29,7 +30,7 @@ namespace PoutryApps.Views
             var item = e.SelectedItem as MasterNavigationItem;
             if (item != null)
             {
-                if (item.MenuItemType == MenuItemType.NavigatePage)
+                if (item.MenuItemType != MenuItemType.Logout)
                 {
                     // Target must be a Page type with a public parameterless constructor; each
                     // choice builds a fresh page inside a new NavigationPage, dropping the old

@@ -1,5 +1,3 @@
-using PoutrySharedViewModels.Languages;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PoutryApps.ViewModels;

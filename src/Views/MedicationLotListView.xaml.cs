@@ -1,6 +1,4 @@
-using PoutrySharedViewModels.Languages;
 using PoutryApps.ViewModels;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

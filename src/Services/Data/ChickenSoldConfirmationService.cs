@@ -5,9 +5,6 @@ using PoutryApps.Models;
 using PoutryApps.Repository;
 using PoutryApps.Services.General;
 using PoutryApps.Settings;
-using PoutrySharedViewModels.Dto;
-using PoutrySharedViewModels.Exceptions;
-using PoutrySharedViewModels.Response;
 
 namespace PoutryApps.Services.Data
 {

@@ -6,9 +6,7 @@ using PoutryApps.Models;
 using PoutryApps.Repository;
 using PoutryApps.Services.General;
 using PoutryApps.Settings;
-using PoutrySharedViewModels.Exceptions;
 using PoutrySharedViewModels.Respone;
-using PoutrySharedViewModels.Response;
 
 namespace PoutryApps.Services.Data
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PoutryApps.Localization;
 using PoutryApps.Models;
 using PoutrySharedViewModels.Dto;
 using PoutryApps.Repository;

@@ -1,5 +1,4 @@
 using PoutrySharedViewModels.Dto;
-using PoutrySharedViewModels.ViewModel;
 using PoutryApps.Models;
 using PoutryApps.Repository;
 using PoutryApps.Services.General;

@@ -1,6 +1,5 @@
 using PoutrySharedViewModels.Dto;
 using PoutrySharedViewModels.Respone;
-using PoutrySharedViewModels.ViewModel;
 using PoutryApps.Models;
 using PoutryApps.Repository;
 using PoutryApps.Services.General;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using PoutryApps.Models;
-using PoutrySharedViewModels.Dto;
 
 namespace PoutryApps.Services.Data
 {

@@ -7,7 +7,6 @@ using PoutryApps.Repository;
 using PoutryApps.Services.General;
 using PoutryApps.Settings;
 using PoutrySharedViewModels.Exceptions;
-using PoutrySharedViewModels.Request;
 using PoutrySharedViewModels.Response;
 
 namespace PoutryApps.Services.Data

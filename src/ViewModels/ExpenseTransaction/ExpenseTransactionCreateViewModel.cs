@@ -1,7 +1,5 @@
-using PoutryApps.Builders;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

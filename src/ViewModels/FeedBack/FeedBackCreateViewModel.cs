@@ -1,6 +1,4 @@
-using PoutryApps.Common;
 using PoutryApps.Models;
-using PoutrySharedViewModels.Dto;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

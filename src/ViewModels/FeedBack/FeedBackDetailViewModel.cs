@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using PoutryApps.Common;
 using PoutryApps.Models;
 using Xamarin.Forms;
 

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using PoutryApps.Builders;
-using PoutryApps.Common;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Views.FeedBack;

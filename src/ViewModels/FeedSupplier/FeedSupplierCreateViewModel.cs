@@ -1,5 +1,4 @@
 using PoutryApps.Builders;
-using PoutryApps.Common;
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
 using PoutryApps.Services.General;

@@ -6,9 +6,6 @@ using PoutryApps.Models.Reports;
 using Xamarin.Forms;
 using PoutryApps.Services.Data.Reports;
 using System.Runtime.CompilerServices;
-using PoutryApps.Resources;
-using PoutryApps.Services.Data.Feed;
-using PoutryApps.Services.Data.Sales;
 using Xamarin.Essentials;
 
 namespace PoutryApps.ViewModels.Report

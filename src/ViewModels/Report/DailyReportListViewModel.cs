@@ -3,15 +3,12 @@ using PoutryApps.Models;
 using PoutryApps.Services.Data.Reports;
 using PoutryApps.Services.General;
 using PoutryApps.Views.Reports;
-using Rg.Plugins.Popup.Events;
-using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using PoutryApps.Models.Reports;
-using PoutryApps.Resources;
 using Xamarin.Forms;
 
 namespace PoutryApps.ViewModels.Report

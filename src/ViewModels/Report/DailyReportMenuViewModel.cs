@@ -1,10 +1,7 @@
 using PoutryApps.Builders;
-using PoutryApps.Resources;
-using PoutryApps.Services.Data.Feed;
 using PoutryApps.Services.General;
 using PoutryApps.Views.Feed.FeedReport;
 using PoutryApps.Views.Reports;
-using Rg.Plugins.Popup.Services;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

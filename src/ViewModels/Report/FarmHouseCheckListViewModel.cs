@@ -1,4 +1,3 @@
-using PoutryApps.Services.Data.Farms;
 using Xamarin.Forms;
 
 namespace PoutryApps.ViewModels.Report

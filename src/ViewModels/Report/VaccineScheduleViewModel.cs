@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using PoutryApps.ViewModels.Medication;
 using PoutryApps.Builders;
 using PoutryApps.Services.General;
 using Rg.Plugins.Popup.Extensions;

@@ -1,5 +1,4 @@
 using PoutryApps.Models;
-using PoutryApps.Builders;
 using PoutryApps.Services.Data;
 using System;
 using System.Windows.Input;

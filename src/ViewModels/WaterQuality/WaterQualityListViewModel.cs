@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using PoutryApps.Enumerations;
 using PoutryApps.Views.WaterQuality;
 namespace PoutryApps.ViewModels.WaterQuality
 {

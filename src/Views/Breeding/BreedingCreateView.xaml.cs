@@ -1,5 +1,3 @@
-using PoutrySharedViewModels.Languages;
-using PoutryApps.Resources;
 using PoutryApps.ViewModels;
 using PoutryApps.ViewModels.Breeding;
 using Rg.Plugins.Popup.Pages;

@@ -1,4 +1,3 @@
-using PoutrySharedViewModels.Languages;
 using PoutryApps.ViewModels.ExpenseTransaction;
 using Xamarin.Forms;
 

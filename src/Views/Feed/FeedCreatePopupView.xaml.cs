@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
-using PoutrySharedViewModels.Languages;
 
 using PoutryApps.ViewModels.Feed;
 using PoutryApps.Views.Feed;

@@ -1,5 +1,3 @@
-using PoutrySharedViewModels;
-using PoutrySharedViewModels.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PoutryApps.ViewModels.FeedBack;
-using PoutrySharedViewModels.Languages;
 
 namespace PoutryApps.Views.FeedBack
 {

@@ -1,4 +1,3 @@
-using PoutrySharedViewModels.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,4 @@
-using PoutryApps.Services.Navigation;
 using PoutryApps.ViewModels.Report;
-using PoutrySharedViewModels.Services.Interfaces.RestApiClient;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

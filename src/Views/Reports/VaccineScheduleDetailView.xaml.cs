@@ -1,6 +1,3 @@
-using PoutryApps.ViewModels.Reports;
-using PoutrySharedViewModels;
-using PoutrySharedViewModels.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,9 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PoutryApps.Views.ContentPage_;
-using PoutryApps.DashBoard;
-using PoutryApps.Converters;
-using PoutrySharedViewModels.Languages;
 
 namespace PoutryApps.Views.Styles
 {

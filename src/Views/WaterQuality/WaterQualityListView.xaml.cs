@@ -1,8 +1,4 @@
-using PoutryApps.Extensions;
-using PoutryApps.ViewModels.Houses;
 using PoutryApps.ViewModels.WaterQuality;
-using PoutrySharedViewModels.Languages;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

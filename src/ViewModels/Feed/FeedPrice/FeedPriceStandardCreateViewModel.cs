@@ -1,6 +1,5 @@
 using PoutryApps.Models;
 using PoutryApps.Views.Feed;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using PoutryApps.Common;
 using PoutryApps.Models;
 using System;
 using System.Windows.Input;

@@ -1,11 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using PoutryApps.Controls;
-using PoutrySharedViewModels.Languages;
-using PoutryApps.Converters;
 using PoutryApps.ViewModels.Feed.FeedReport;
-using PoutrySharedViewModels.Models;
 
 namespace PoutryApps.Views.Feed.FeedReport
 {

@@ -4,11 +4,10 @@ using Xamarin.Forms.Xaml;
 namespace PoutryApps.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class RegistrationView : ContentPage
+    public partial class About : ContentPage
     {
-        public RegistrationView()
+        public About()
         {
-            // Builds the page from its compiled XAML; named controls are null before this.
             InitializeComponent();
         }
     }

@@ -1,0 +1,9 @@
+namespace PoutryApps.Enumerations
+{
+    public enum MenuItemType
+    {
+        Normal,
+        NavigatePage,
+        Logout
+    }
+}
