@@ -1,0 +1,101 @@
+using Host;
+using Microsoft.AspNetCore.Builder;
+using PoutryApps;
+using PoutryApps.Settings;
+using PoutryApps.Views;
+using PoutryApps.Views.Farm;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PoutryApps.Tests
+{
+    /// <summary>
+    /// Starts the server stand-in on a free loopback port and the host's platform part, once.
+    /// </summary>
+    public class AppFixture : IAsyncLifetime
+    {
+        private WebApplication _server;
+
+        public async Task InitializeAsync()
+        {
+            _server = Server.ServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await _server.StartAsync();
+            APISettings.BaseUrl = _server.Urls.First() + "/";
+            HostPlatform.Init();
+        }
+
+        public Task DisposeAsync() => _server.StopAsync();
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+
+    /// <summary>
+    /// Each test starts the app as a phone would and drives its pages on the UI loop.
+    /// </summary>
+    [Collection("App")]
+    public abstract class AppTest
+    {
+        protected readonly TextHost Host = new TextHost();
+
+        protected AppTest()
+        {
+            HostPlatform.Answers.Clear();
+            HostPlatform.Log.Clear();
+            HostPlatform.InvokeOnUi(() => HostPlatform.Start(new App()));
+        }
+
+        protected static Page Current => HostPlatform.InvokeOnUi(TextHost.CurrentPage);
+
+        protected static T Ui<T>(Func<T> func) => HostPlatform.InvokeOnUi(func);
+
+        /// <summary>Runs a text-host command and waits until the app is idle.</summary>
+        protected async Task Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Assert.Null(Ui(() => { Host.Render(); return Host.Execute(command); }));
+                await Idle();
+            }
+        }
+
+        protected static async Task Idle()
+        {
+            await Task.Delay(50);
+            await HostPlatform.WaitIdleAsync();
+        }
+
+        /// <summary>Waits until the condition, read on the UI loop, holds.</summary>
+        protected static async Task Until(Func<bool> condition)
+        {
+            for (var i = 0; i < 300 && !Ui(condition); i++)
+            {
+                await Task.Delay(50);
+            }
+            Assert.True(Ui(condition));
+        }
+
+        protected string Screen => Ui(Host.Render);
+
+        protected static string[] Alerts => HostPlatform.Log.Where(l => l.StartsWith("ALERT")).ToArray();
+
+        protected async Task LogIn(string user = "admin", string password = "admin123")
+        {
+            Assert.IsType<LoginView>(Current);
+            await Do("type 1 " + user, "type 2 " + password, "tap 4");
+        }
+
+        /// <summary>Logs in, picks the farm and the house by their row numbers, and reaches the main page.</summary>
+        protected async Task EnterMain(string user = "admin", string password = "admin123", int farm = 1, int house = 1)
+        {
+            await LogIn(user, password);
+            await Until(() => Current is FarmView);
+            await Do($"tap 2.{farm}", "tap 3");
+            await Until(() => Current is PoutryApps.Views.FarmHouse.FarmHousePopUpView);
+            await Do($"tap 1.{house}", "tap 2");
+            await Until(() => Current is AquaHomePage);
+        }
+    }
+}
