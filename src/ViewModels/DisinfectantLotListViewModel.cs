@@ -165,14 +165,17 @@ namespace PoutryApps.ViewModels
 
         private async void OnItemSelected()
         {
-            int index = DisinfectantLotList.IndexOf(SelectedDisinfectantLotModel);
+            if (SelectedDisinfectantLotModel != null)
+            {
+                int index = DisinfectantLotList.IndexOf(SelectedDisinfectantLotModel);
 
-            var page = new DisinfectantLotDetailView();
-            page.BindingContext = new DisinfectantLotDetailViewModel(page, SelectedDisinfectantLotModel.Clone(), index);
+                var page = new DisinfectantLotDetailView();
+                page.BindingContext = new DisinfectantLotDetailViewModel(page, SelectedDisinfectantLotModel.Clone(), index);
 
-            await _navigationService.NavigateToAsync(Page, page);
+                await _navigationService.NavigateToAsync(Page, page);
 
-            SelectedDisinfectantLotModel = null;
+                SelectedDisinfectantLotModel = null;
+            }
         }
         #endregion
     }

@@ -200,14 +200,17 @@ namespace PoutryApps.ViewModels
 
         private async void OnItemSelected()
         {
-            int elementIterator = FeedOutList.IndexOf(SelectedFeedOut);
+            if (SelectedFeedOut != null)
+            {
+                int elementIterator = FeedOutList.IndexOf(SelectedFeedOut);
 
-            FeedOutDetailView feedOutDetailPage = new FeedOutDetailView();
-            feedOutDetailPage.BindingContext = new FeedOutDetailViewModel(feedOutDetailPage, SelectedFeedOut.Clone(), elementIterator);
+                FeedOutDetailView feedOutDetailPage = new FeedOutDetailView();
+                feedOutDetailPage.BindingContext = new FeedOutDetailViewModel(feedOutDetailPage, SelectedFeedOut.Clone(), elementIterator);
 
-            await _navigationService.NavigateToAsync(Page, feedOutDetailPage);
+                await _navigationService.NavigateToAsync(Page, feedOutDetailPage);
 
-            SelectedFeedOut = null;
+                SelectedFeedOut = null;
+            }
         }
         #endregion
     }

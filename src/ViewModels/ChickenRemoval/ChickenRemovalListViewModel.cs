@@ -196,14 +196,17 @@ namespace PoutryApps.ViewModels.ChickenRemoval
 
         private async void OnItemSelected()
         {
-            var position = ChickenRemovalList.IndexOf(SelectedChickenRemoval);
+            if (SelectedChickenRemoval != null)
+            {
+                var position = ChickenRemovalList.IndexOf(SelectedChickenRemoval);
 
-            var chickenRemovalDetailView = new ChickenRemovalDetailView();
-            chickenRemovalDetailView.BindingContext = new ChickenRemovalUpdateViewModel(chickenRemovalDetailView, SelectedChickenRemoval.Clone(), position);
+                var chickenRemovalDetailView = new ChickenRemovalDetailView();
+                chickenRemovalDetailView.BindingContext = new ChickenRemovalUpdateViewModel(chickenRemovalDetailView, SelectedChickenRemoval.Clone(), position);
 
-            await _navigationService.NavigateToAsync(Page, chickenRemovalDetailView);
+                await _navigationService.NavigateToAsync(Page, chickenRemovalDetailView);
 
-            SelectedChickenRemoval = null;
+                SelectedChickenRemoval = null;
+            }
         }
         #endregion
     }

@@ -51,10 +51,9 @@ namespace PoutryApps.ViewModels.ChickenSoldConfirmation
             get => _selectedChickenSoldConfirmation;
             set
             {
-                _selectedChickenSoldConfirmation = value;
-                OnPropertyChanged(nameof(SelectedChickenSoldConfirmation));
-
-                if (value != null)
+                // The equality check keeps the list's echo of the same item from opening a
+                // second page.
+                if (SetProperty(ref _selectedChickenSoldConfirmation, value) && value != null)
                 {
                     OnItemSelected();
                 }
