@@ -80,6 +80,8 @@ namespace PoutryApps.ViewModels
                 masterNavigationItems.Add(new MasterNavigationItem { Icon = "water24.png", Text = _languageService.GetString("str_WaterQuality"), Target = typeof(WaterQualityListView), MenuItemType = MenuItemType.Normal });
             }
 
+            masterNavigationItems.Add(new MasterNavigationItem { Icon = "hen.png", Text = _languageService.GetString("str_PoultryHome"), Target = typeof(HomePage), MenuItemType = MenuItemType.Normal });
+
             // Logout is added last so that it always sits at the bottom, after any entry that
             // depends on the role.
             masterNavigationItems.Add(new MasterNavigationItem { Icon = "logout.png", Text = _languageService.GetString("str_Logout"), Target = typeof(HomePage), MenuItemType = MenuItemType.Logout });
