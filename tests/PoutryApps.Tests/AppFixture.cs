@@ -4,6 +4,7 @@ using PoutryApps;
 using PoutryApps.Settings;
 using PoutryApps.Views;
 using PoutryApps.Views.Farm;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -44,7 +45,15 @@ namespace PoutryApps.Tests
         {
             HostPlatform.Answers.Clear();
             HostPlatform.Log.Clear();
-            HostPlatform.InvokeOnUi(() => HostPlatform.Start(new App()));
+            HostPlatform.InvokeOnUi(() =>
+            {
+                // A phone starts the app with no popup left open.
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    PopupNavigation.Instance.PopAsync();
+                }
+                HostPlatform.Start(new App());
+            });
         }
 
         protected static Page Current => HostPlatform.InvokeOnUi(TextHost.CurrentPage);
