@@ -70,8 +70,7 @@ namespace PoutryApps.ViewModels.Expense
                     // subscribers get the saved identity.
                     Guid = expense.Guid;
 
-                    // The same model instance is sent and then kept by this form, so ClearForm
-                    // below also blanks the name on the object subscribers received.
+                    // Subscribers keep this instance; ClearForm starts a new one.
                     MessagingCenter.Send(this, "ExpenseAdded", _expenseModel);
 
                     await _dialogService.ShowDialog(_languageService.GetString("str_Successfully"),
@@ -92,6 +91,7 @@ namespace PoutryApps.ViewModels.Expense
 
         private void ClearForm()
         {
+            _expenseModel = new ExpenseModel();
             ExpenseName = string.Empty;
         }
 

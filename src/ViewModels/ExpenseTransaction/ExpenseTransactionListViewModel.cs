@@ -72,10 +72,10 @@ namespace PoutryApps.ViewModels.ExpenseTransaction
                 _expenseTransactions = value;
                 OnPropertyChanged(nameof(ExpenseTransactions));
                     
-                // The total is recomputed only when the collection is replaced; Add,
-                // replace-by-index and RemoveAt below leave TotalExpenses unchanged until the next
-                // refresh.
+                // The total follows the collection: replaced, or changed by Add, replace-by-index
+                // and RemoveAt below.
                 TotalExpenses = _expenseTransactions.Sum(x => x.TotalCost);
+                value.CollectionChanged += (s, e) => TotalExpenses = value.Sum(x => x.TotalCost);
             }
         }
 

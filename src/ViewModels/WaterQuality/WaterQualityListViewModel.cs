@@ -63,8 +63,8 @@ namespace PoutryApps.ViewModels.WaterQuality
 
         void OnFarmHouseSelected(object sender, EventArgs e)
         {
-            // Changing house calls LoadListData, which appends to a non-empty list rather than
-            // replacing it.
+            // Another house's readings start from the first page.
+            this.WaterQualities.Clear();
             this.OnRefresh();
         }
 
