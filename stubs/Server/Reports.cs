@@ -6,7 +6,7 @@ namespace Server
 {
     public partial class Store
     {
-        /// <summary>Units: sale, feed and biomass weights in kg; AvgWeight and WeightOfFingerling in g; feed per bird in g.</summary>
+        /// <summary>Units: sale, feed and biomass weights in kg; AvgWeight in kg (the weighing screen says so); WeightOfFingerling, body-weight norms and feed per bird in g.</summary>
         void MapReports()
         {
             On("GET", "FeedReport", c => Many(Live("FeedOut", c.Arg(0)).GroupBy(x => S(x, "FeedGuid") ?? "").Select(g =>
@@ -31,13 +31,13 @@ namespace Server
                 return Many(Sorted(Live("ChickenWeight", house), "EventDate").Where(w => start != null && Dt(w, "EventDate") != null).Select(w =>
                 {
                     var day = Dt(w, "EventDate").Value.Date;
-                    var avg = D(w, "AvgWeight");
+                    var avg = D(w, "AvgWeight") * 1000;
                     var feed = Live("FeedOut", house).Where(x => Dt(x, "EventDate")?.Date <= day).Sum(x => D(x, "TotalWeight"));
                     return new JsonObject
                     {
                         ["DayOld"] = DayOld(start, day),
-                        ["AverageDailyGrowth"] = N(Ratio(avg - fingerling, DayOld(start, day))),
-                        ["FCR"] = N(Ratio(feed, Alive(house, day, true) * avg / 1000 - biomas))
+                        ["AverageDailyGrowth"] = N(Ratio(avg - fingerling, DayOld(start, day)) ?? 0),
+                        ["FCR"] = N(Ratio(feed, Alive(house, day, true) * avg / 1000 - biomas) ?? 0)
                     };
                 }));
             });
@@ -77,8 +77,8 @@ namespace Server
                 };
                 for (var n = 1; n <= 5; n++)
                 {
-                    var weighed = Sorted(Live("ChickenWeight", house), "EventDate").LastOrDefault(w => Dt(w, "EventDate") is DateTime d && Week(DayOld(start, d)) == n);
-                    o[$"Bw{n}stWeek"] = D(weighed, "AvgWeight");
+                    var weighed = Sorted(Live("ChickenWeight", house), "EventDate").LastOrDefault(w => Dt(w, "EventDate") is DateTime d && d.Date <= day && Week(DayOld(start, d)) == n);
+                    o[$"Bw{n}stWeek"] = D(weighed, "AvgWeight") * 1000;
                     o[$"EvbenexNorm{n}"] = norm["WeeklyBodyWeight"][n - 1].GetValue<double>();
                 }
                 return Ok(o);
@@ -90,9 +90,14 @@ namespace Server
                 var farm = FarmOf(house);
                 var start = LotStart(house);
                 var used = Coll("MedicationUse").Where(x => OfHouse(x, house) && (start == null || Dt(x, "EventDate") >= start.Value.Date))
-                    .Select(x => S(Find("MedicationLot", S(x, "MedicationLotGuid")), "MedicationGuid")).Where(g => g != null).ToHashSet(StringComparer.OrdinalIgnoreCase);
-                var rows = Sorted(Coll("VaccineSchedule"), "DayOld")
-                    .Where(x => Eq(S(x, "FarmGuid"), farm) && (x["ListHouseGuid"] as JsonArray ?? []).Any(n => Eq(V(n), house)))
+                    .Select(x => (Medication: S(Find("MedicationLot", S(x, "MedicationLotGuid")), "MedicationGuid"), Day: Dt(x, "EventDate") ?? DateTime.Today)).ToList();
+                var schedules = Sorted(Coll("VaccineSchedule"), "DayOld")
+                    .Where(x => Eq(S(x, "FarmGuid"), farm) && (x["ListHouseGuid"] as JsonArray ?? []).Any(n => Eq(V(n), house))).ToList();
+                // A use of a medication counts for the dose of it scheduled nearest to the use's date.
+                bool Done(JsonObject row, string medication) => used.Any(u => Eq(u.Medication, medication) && schedules
+                    .Where(s => Enumerable.Range(1, 3).Any(k => Eq(S(s, $"MedicationGuid{k}"), medication)))
+                    .MinBy(s => Math.Abs((u.Day.Date - (start ?? u.Day).Date.AddDays(D(s, "DayOld"))).TotalDays)) == row);
+                var rows = schedules
                     .Select(x =>
                     {
                         var o = Out(_routes["VaccineSchedule"], x, c);
@@ -104,7 +109,7 @@ namespace Server
                             if (string.IsNullOrEmpty(medication))
                                 o.Remove($"MedicationName{k}");
                             else
-                                o[$"IsStatus{k}"] = used.Contains(medication) ? 1 : dateUse < DateTime.Today ? 2 : 3;
+                                o[$"IsStatus{k}"] = Done(x, medication) ? 1 : dateUse < DateTime.Today ? 2 : 3;
                         }
                         return o;
                     });
