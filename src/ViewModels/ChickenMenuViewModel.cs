@@ -23,6 +23,7 @@ namespace PoutryApps.ViewModels
         public ICommand ChickenSoldCommand => new Command(OnChickenSoldClicked);
         public ICommand ChickenHistoryCommand => new Command(OnChickenHistoryClicked);
         public ICommand ChickenWeightCommand => new Command(OnChickenWeightClicked);
+        public ICommand ChickenSoldConfirmationCommand => new Command(OnChickenSoldConfirmationClicked);
 
         /// <summary>
         /// Only the exact role string "PoutryAdministrator" shows the sales confirmation; the
@@ -64,6 +65,13 @@ namespace PoutryApps.ViewModels
         {
             IsEnabled = false;
             await _navigationService.NavigateToAsync(Page, new ChickenWeightListView());
+            IsEnabled = true;
+        }
+
+        async void OnChickenSoldConfirmationClicked()
+        {
+            IsEnabled = false;
+            await _navigationService.NavigateToAsync(Page, new ChickenSoldConfirmationListView());
             IsEnabled = true;
         }
     }

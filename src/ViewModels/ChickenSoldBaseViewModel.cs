@@ -55,6 +55,7 @@ namespace PoutryApps.ViewModels
             {
                 await LoadFarmHouseAsync();
                 await LoadListBreedings();
+                await InitAsync();
             });
 
             // The subscriptions are tied to this instance and are never removed within this class.
@@ -105,6 +106,7 @@ namespace PoutryApps.ViewModels
             {
                 await LoadFarmHouseAsync();
                 await LoadListBreedings();
+                await InitAsync();
             });
 
             CanEditImage = false;

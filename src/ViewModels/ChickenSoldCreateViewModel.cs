@@ -72,7 +72,7 @@ namespace PoutryApps.ViewModels
             PriceOfType1 = 0;
             PriceOfType2 = 0;
             PriceOfType3 = 0;
-            SlaughterHouseGuid = string.Empty;
+            SelectedSlaughterHouse = null;
             VehicleNumber = string.Empty;
             Note = string.Empty;
             HarvestingSize = 0;

@@ -52,6 +52,7 @@ namespace PoutryApps.ViewModels
             // The selected breeding is not reset, so the next entry keeps the previous breeding
             // choice.
             _chickenWeightModel = new ChickenWeightModel(SelectedFarmHouse.HouseGuid);
+            SelectedBreeding = SelectedBreeding;
             EventDate = eventDate;
             FirstAvgWeight = 0;
             SecondAvgWeight = 0;

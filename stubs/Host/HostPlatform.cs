@@ -387,7 +387,27 @@ namespace Host
 
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult<Stream>(new MemoryStream());
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
+
+            /// <summary>The app's private storage (image cache), a folder under the temp directory.</summary>
+            private class AppStore : IIsolatedStorageFile
+            {
+                private static readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "poutry-host-store")).FullName;
+
+                private static string Full(string path) => Path.Combine(Root, path);
+
+                public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+                public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+                public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+                public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+                public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+                public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+            }
 
             public void OpenUriAction(Uri uri) => Show("OPENURI " + uri);
 

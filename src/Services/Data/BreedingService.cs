@@ -86,7 +86,10 @@ namespace PoutryApps.Services.Data
                     BreedingName = breedingModel.BreedingName,
                 };
 
-                return await _genericRepository.PostAsync(APISettings.BaseUrl, APISettings.Breeding, dto, _settingsService.UserTokkenSetting);
+                var result = await _genericRepository.PostAsync(APISettings.BaseUrl, APISettings.Breeding, dto, _settingsService.UserTokkenSetting);
+                // A null entry reads back as a miss, so the next list read has the new breed.
+                await Cache.InsertObject<List<BreedingModel>>("BreedingList", null);
+                return result;
             }
 
             catch (Exception exception)

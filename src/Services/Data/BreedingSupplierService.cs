@@ -57,8 +57,8 @@ namespace PoutryApps.Services.Data
         }
 
         /// <summary>
-        /// The guid is left unset because the server creates it; the supplier cache is not
-        /// refreshed afterwards.
+        /// The guid is left unset because the server creates it; the cached list is dropped so the
+        /// next read has the new supplier.
         /// </summary>
         public async Task<BreedingSupplierDto> CreateBreedingSupplierAsync(BreedingSupplierModel breedingSupplierModel)
         {
@@ -69,7 +69,9 @@ namespace PoutryApps.Services.Data
                     BreedingSupplierName = breedingSupplierModel.BreedingSupplierName,
                 };
 
-                return await _genericRepository.PostAsync(APISettings.BaseUrl, APISettings.BreedingSupplier, dto, _settingsService.UserTokkenSetting);
+                var result = await _genericRepository.PostAsync(APISettings.BaseUrl, APISettings.BreedingSupplier, dto, _settingsService.UserTokkenSetting);
+                await Cache.InsertObject<List<BreedingSupplierModel>>("BreedingSupplierList", null);
+                return result;
             }
 
             catch (Exception exception)

@@ -65,6 +65,7 @@ namespace PoutryApps.Services.Data
                         VehicleNumber = csd.VehicleNumber,
                         OrderImages = csd.OrderImages,
                         ConfirmationStatusId = csd.ConfirmationStatusId,
+                        BreedingGuid = csd.BreedingGuid,
                         BreedingName = csd.BreedingName,
                         Latitude = csd.Latitude,
                         Longitude = csd.Longitude,
