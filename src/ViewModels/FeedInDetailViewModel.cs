@@ -1,5 +1,6 @@
 using PoutryApps.Models;
 using PoutryApps.Services.Data;
+using PoutryApps.ViewModels.Feed;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -44,6 +45,7 @@ namespace PoutryApps.ViewModels
                     // The list finds the row to replace through Iterator, not through the model's
                     // Guid.
                     MessagingCenter.Send(this, "FeedInEdited", FeedInModel);
+                    MessagingCenter.Unsubscribe<FeedListSearchViewModel, FeedModel>(this, "FeedFiltered");
 
                     await _dialogService.ShowDialog(_languageService.GetString("str_Successfully"), _languageService.GetString("str_DataSaved"), "Ok");
 

@@ -1,3 +1,5 @@
+using PoutryApps.Models;
+using PoutryApps.ViewModels.Feed;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -31,6 +33,7 @@ namespace PoutryApps.ViewModels
                     // Sent after the service call returns, so listeners only hear about edits that
                     // went through.
                     MessagingCenter.Send(this, "FeedOutEdited", FeedOutModel);
+                    MessagingCenter.Unsubscribe<FeedListSearchViewModel, FeedModel>(this, "FeedFiltered");
                     await _dialogService.ShowDialog(_languageService.GetString("str_Successfully"), _languageService.GetString("str_DataSaved"), "Ok");
                     await _navigationService.GoBackAsync();
                 }

@@ -12,7 +12,7 @@ namespace PoutryApps.Views
 		{
             InitializeComponent();
             _feedMenuViewModel = new FeedMenuViewModel(this);
-            // The XAML's three button commands and its IsEnabled binding resolve against this view
+            // The XAML's button commands and its IsEnabled binding resolve against this view
             // model.
             BindingContext = _feedMenuViewModel;
         }

@@ -1,4 +1,5 @@
 using PoutryApps.Models;
+using PoutryApps.ViewModels.FeedSupplier;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -56,6 +57,7 @@ namespace PoutryApps.ViewModels.Feed
 
                     await _feedService.UpdateFeedAsync(_feedModel);
                     MessagingCenter.Send(this, "FeedEdited", _feedModel);
+                    MessagingCenter.Unsubscribe<FeedSupplierCreateViewModel, FeedSupplierModel>(this, "FeedSupplierAdded");
 
                     await _dialogService.ShowDialog(_languageService.GetString("str_Successfully"),
                         _languageService.GetString("str_DataSaved"), "Ok");

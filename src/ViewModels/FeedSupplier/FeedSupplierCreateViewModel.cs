@@ -83,10 +83,9 @@ namespace PoutryApps.ViewModels.FeedSupplier
 
         private void ClearForm()
         {
-            // Cleared before the model is replaced so the bound name field is emptied and
-            // notified; the new model then starts blank.
-            FeedSupplierName = string.Empty;
+            // Subscribers keep the model just sent; the name field is emptied on a new one.
             _feedSupplier = new FeedSupplierModel();
+            FeedSupplierName = string.Empty;
         }
 
         public async Task<bool> IsModelValid()

@@ -37,6 +37,7 @@ namespace PoutryApps.ViewModels.Feed.FeedPrice
                     // The list replaces the row at this view model's Iterator with the sent model,
                     // so Iterator must still match the list position.
                     MessagingCenter.Send(this, "FeedPriceStandardEdited", (_feedPriceStandard));
+                    MessagingCenter.Unsubscribe<FeedListSearchViewModel, FeedModel>(this, "FeedFiltered");
 
                     await _dialogService.ShowDialog(_languageService.GetString("str_Successfully"), _languageService.GetString("str_DataSaved"), "Ok");
                     await _navigationService.GoBackAsync();
