@@ -104,13 +104,16 @@ namespace Server
             new("VaccineSchedule", "FarmGuid", "DayOld") { Looks = ["MedicationName1=Medication.MedicationGuid1.MedicationName", "MedicationName2=Medication.MedicationGuid2.MedicationName", "MedicationName3=Medication.MedicationGuid3.MedicationName"] },
             new("HouseClean", "HouseGuid|FarmHouseGuid", "-EventDate")
             {
-                Looks = ["HouseCleanChecklistName=@HouseCleanChecklists.HouseCleanChecklistId", "LotNumber=DisinfectantLot.DisinfectantLotGuid.LotNumber", "DisinfectantName=DisinfectantLot.DisinfectantLotGuid.DisinfectantName"]
+                Looks = ["DisinfectantLotNumber=DisinfectantLot.DisinfectantLotGuid.LotNumber", "DisinfectantName=DisinfectantLot.DisinfectantLotGuid.DisinfectantName"]
             },
             new("Medication", "FarmGuid|PoutryFarmGuid", "MedicationName"),
             new("MedicationLot", "FarmGuid|PoutryFarmGuid", "LotNumber") { Where = x => !B(x, "IsFinished"), Looks = ["MedicationName=Medication.MedicationGuid.MedicationName"] },
             new("MedicationUse", "HouseGuid|FarmHouseGuid", "-EventDate")
             {
                 Looks = ["MedicationLotNumber=MedicationLot.MedicationLotGuid.LotNumber", "MedicationName=MedicationLot.MedicationLotGuid.MedicationName"],
+                // A use of n days is one record per day, as the app's list shows it after adding.
+                OnSave = (x, old, c) => Coll("MedicationUse").AddRange(Enumerable.Range(1, old == null ? Math.Max(0, (int)D(x, "UsingPeriod_Days") - 1) : 0)
+                    .Select(i => { var d = x.DeepClone().AsObject(); d["Guid"] = Guid.NewGuid().ToString(); d["EventDate"] = Dt(x, "EventDate")?.AddDays(i).ToString("s"); return d; })),
                 OnOut = (o, x, c) => o["CanEdit"] = !B(Find("MedicationLot", S(x, "MedicationLotGuid")), "IsFinished")
             },
             new("Vehicle", "PoutryFarmGuid|FarmGuid", "VehicleName") { Looks = ["VehicleTypeName=@VehicleTypes.VehicleTypeId"] },
