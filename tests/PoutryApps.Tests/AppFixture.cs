@@ -65,7 +65,17 @@ namespace PoutryApps.Tests
         {
             foreach (var command in commands)
             {
-                Assert.Null(Ui(() => { Host.Render(); return Host.Execute(command); }));
+                // A control disabled while its page loads is tapped again once it is enabled.
+                string error = null;
+                for (var i = 0; i < 100 && (i == 0 || error?.EndsWith("is disabled") == true); i++)
+                {
+                    if (i > 0)
+                    {
+                        await Task.Delay(100);
+                    }
+                    error = Ui(() => { Host.Render(); return Host.Execute(command); });
+                }
+                Assert.Null(error);
                 await Idle();
             }
         }
