@@ -194,6 +194,7 @@ namespace Host
             TimePicker time => "TimePicker: " + time.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture),
             Switch toggle => "Switch: " + OnOff(toggle.IsToggled),
             CheckBox check => "CheckBox: " + OnOff(check.IsChecked),
+            Slider slider => "Slider: " + slider.Value.ToString(CultureInfo.InvariantCulture),
             _ => null
         };
 
@@ -329,7 +330,7 @@ namespace Host
             var command = words.Length > 0 ? words[0] : "";
             if (command is "show" or "back" or "menu")
                 return command == "back" ? Back() : command == "menu" ? Menu() : null;
-            if (!(command is "tap" or "type" or "pick" or "date" or "time" or "toggle"))
+            if (!(command is "tap" or "type" or "pick" or "date" or "time" or "toggle" or "scroll"))
                 return "unknown command " + command;
             if (words.Length < 2)
                 return command + " needs an element number";
@@ -353,6 +354,11 @@ namespace Host
                 ("tap" or "toggle", Switch toggle, null) => () => toggle.IsToggled = !toggle.IsToggled,
                 ("tap" or "toggle", CheckBox check, null) => () => check.IsChecked = !check.IsChecked,
                 ("type", InputView input, null) when !input.IsReadOnly => () => input.Text = argument,
+                ("type", Slider slider, null) when double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var value)
+                    => () => slider.Value = value,
+                // Scrolling a list to its end: its last row appears again.
+                ("scroll", ListView list, null) when target.Items.LastOrDefault() is (Cell cell, int _, int _)
+                    => () => ((IListViewController)list).SendCellAppearing(cell),
                 ("date", DatePicker date, null) when DateTime.TryParseExact(argument, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day)
                     => () => date.Date = day,
                 ("time", TimePicker time, null) when TimeSpan.TryParseExact(argument, @"h\:mm", CultureInfo.InvariantCulture, out var clock) && clock.TotalHours < 24

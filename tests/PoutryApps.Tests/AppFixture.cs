@@ -80,6 +80,18 @@ namespace PoutryApps.Tests
             }
         }
 
+        /// <summary>
+        /// Runs a command and draws the screen while its page loads, as a phone does, until it shows the text:
+        /// the rows drawn then have appeared while the page was busy.
+        /// </summary>
+        protected async Task DoShowing(string command, string shown)
+        {
+            Assert.Null(Ui(() => { Host.Render(); return Host.Execute(command); }));
+            await Until(() => Screen.Contains(shown));
+            await Idle();
+            Assert.Contains(shown, Screen);
+        }
+
         protected static async Task Idle()
         {
             await Task.Delay(50);

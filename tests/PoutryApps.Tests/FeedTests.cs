@@ -115,8 +115,11 @@ namespace PoutryApps.Tests
             Assert.Equal((await Feeds.GetFeedsAsync(0, null)).Select(f => f.Guid), (await Feeds.GetFeedsAsync(0, "  ")).Select(f => f.Guid));
             Assert.Empty(await Feeds.GetFeedsAsync(0, "NO-SUCH-" + _tag));
 
-            await Do("tap 3", "tap 1");
-            await Until(() => Current is FeedListView);
+            // The rows drawn while the list loads don't load more; scrolling it to its end does.
+            await Do("tap 3");
+            await DoShowing("tap 1", "List: 20 items");
+            await Do("scroll 4");
+            await Until(() => !Screen.Contains("List: 20 items"));
             await Settle();
 
             // A search replaces the list with its first page; its last row coming on screen loads the next.

@@ -183,10 +183,10 @@ namespace PoutryApps.Tests
             var list = Vm<WaterQualityListViewModel>();
             Assert.Contains(a1, Ui(() => list.WaterQualities.Select(w => w.Guid).ToList()));
 
-            await Do($"tap {Row("Chuồng A2")}");
+            await DoShowing($"tap {Row("Chuồng A2")}", "List: 20 items");
             Assert.Equal(mine.Take(20), Ui(() => list.WaterQualities.Select(w => w.Guid).ToList()));
 
-            _ = Screen;
+            await Do("scroll 4");
             await Until(() => list.WaterQualities.Count >= 25);
             await Idle();
             Assert.Equal(mine, Ui(() => list.WaterQualities.Select(w => w.Guid).Where(mine.Contains).ToList()));
@@ -201,15 +201,20 @@ namespace PoutryApps.Tests
             await Until(() => Current is FeedBackListView && NotBusy);
 
             var good = "good " + Letters();
-            await Do("tap 1", $"type 4 {good}", "tap 16", "back");
+            await Do("tap 1", $"type 4 {good}", "type 10 7", "type 17 4", "tap 18", "back");
             Assert.Contains("Data saved", LastAlert);
             await Until(() => Current is FeedBackListView && Screen.Contains(good));
 
+            // The ratings set on the sliders are saved, shown again and changed on the detail page.
             var bad = "dusty " + Letters();
-            await Do($"tap {Row(good)}", $"type 5 {bad}", "tap 15");
+            await Do($"tap {Row(good)}");
+            Assert.Contains("[9] Slider: 7\n", Screen);
+            Assert.Contains("[16] Slider: 4\n", Screen);
+            await Do($"type 5 {bad}", "type 16 9", "tap 17");
             await Until(() => Current is FeedBackListView && Screen.Contains($"{good} | Disadvantages of the feed:  | {bad}"));
+            Assert.Contains(await AppContainer.Resolve<IFeedBackService>().GetFeedBacksByFarmHouseGuid(HouseA1), f => f.AdvantagesOfFeed == good && f.CustomerRating == 7 && f.SaleRating == 9);
 
-            await Do($"tap {Row(good)}", "tap 16");
+            await Do($"tap {Row(good)}", "tap 18");
             await Until(() => Current is FeedBackListView && !Screen.Contains(good));
             Assert.DoesNotContain(await AppContainer.Resolve<IFeedBackService>().GetFeedBacksByFarmHouseGuid(HouseA1), f => f.AdvantagesOfFeed == good);
         }
@@ -227,9 +232,9 @@ namespace PoutryApps.Tests
                 Assert.Contains(message, LastAlert);
             }
 
-            await Do("menu", "tap 3.1", "tap 6", "tap 1", "tap 16");
+            await Do("menu", "tap 3.1", "tap 6", "tap 1", "tap 18");
             Assert.Contains("at least one field", LastAlert);
-            await Do("type 4 " + new string('x', 501), "tap 16");
+            await Do("type 4 " + new string('x', 501), "tap 18");
             Assert.Contains("at most 500", LastAlert);
 
             await Do("menu", "tap 3.1", "tap 5");
