@@ -107,6 +107,7 @@ namespace PoutryApps.ViewModels
 
         void OnChickenInAdded(ChickenInModel chickenInModel)
         {
+            if (chickenInModel.HouseGuid != HouseGuid) return;
             if (ChickenInList == null)
             {
                 OnRefresh();

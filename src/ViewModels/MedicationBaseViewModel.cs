@@ -106,9 +106,19 @@ namespace PoutryApps.ViewModels
 
         /// <summary>
         /// True only when a vaccine type is set and greater than zero, so null and 0 both count as
-        /// "not a vaccine".
+        /// "not a vaccine". Setting it makes the medication a vaccine (medication type 2, the type
+        /// the vaccine schedule offers) or not.
         /// </summary>
-        public bool IsVaccine => VaccineTypeId != null && VaccineTypeId > 0;
+        public bool IsVaccine
+        {
+            get => VaccineTypeId != null && VaccineTypeId > 0;
+            set
+            {
+                MedicationTypeId = value ? 2 : 0;
+                VaccineTypeId = value ? 1 : (int?)null;
+                OnPropertyChanged(nameof(IsVaccine));
+            }
+        }
 
         public int? VaccineTypeId
         {

@@ -51,9 +51,9 @@ namespace PoutryApps.ViewModels
         private void ClearForm()
         {
             // The new model comes first, and the setters that follow then write empty strings into
-            // it, refreshing the bound fields. The type id and vaccine fields reset only through
-            // the new model, without a change event.
+            // it, refreshing the bound fields.
             MedicationModel = new MedicationModel();
+            IsVaccine = false;
             TypeOfMedication = string.Empty;
             MedicationName = string.Empty;
             MainIngredient = string.Empty;

@@ -31,8 +31,7 @@ namespace PoutryApps.ViewModels
 
             MedicationLotModel = new MedicationLotModel();
 
-            // Only the create constructor listens for the popup's choice. On the edit path, a
-            // choice made in the popup never reaches this model.
+            // Both constructors listen for the popup's choice.
             MessagingCenter.Subscribe<MedicationListSearchViewModel, MedicationModel>(this, "MedicationFiltered", (medicationSearchViewModel, medicationModel) =>
             {
                 OnMedicationFiltered(medicationModel);
@@ -55,6 +54,7 @@ namespace PoutryApps.ViewModels
             _medicationService = AppContainer.Resolve<IMedicationService>();
 
             MedicationLotModel = medicationLotModel;
+            MessagingCenter.Subscribe<MedicationListSearchViewModel, MedicationModel>(this, "MedicationFiltered", (medicationSearchViewModel, medicationModel) => OnMedicationFiltered(medicationModel));
 
             // On edit, the medication is found by Guid once the list has loaded. If it is not
             // found, SelectedMedication becomes null, which clears MedicationGuid.

@@ -45,9 +45,9 @@ namespace PoutryApps.Tests
             return breeding;
         }
 
-        private static async Task<string> Sell(string house, int quantity)
+        private static async Task<string> Sell(string house, int quantity, DateTime? date = null)
         {
-            var sale = new ChickenSoldModel(house) { TotalQuantity = quantity, HarvestingSize = 2000, TotalWeightOfType1 = quantity * 2, PriceOfType1 = 30000, TotalRevenue = quantity * 60000 };
+            var sale = new ChickenSoldModel(house) { TransactionDate = date ?? DateTime.Now, TotalQuantity = quantity, HarvestingSize = 2000, TotalWeightOfType1 = quantity * 2, PriceOfType1 = 30000, TotalRevenue = quantity * 60000 };
             return (await Service<IChickenSoldService>().CreateChickenSoldAsync(sale)).Guid;
         }
 
@@ -69,8 +69,15 @@ namespace PoutryApps.Tests
             await Do("type 9 1234", "type 15 6170000");
             await Tap("Submit");
             Assert.Equal(3, Alerts.Count(a => a.Contains("Data saved")));
+            // A placement saved for another house stays out of this house's list.
+            await Do("tap 1.2", "type 9 4321", "type 15 100000");
+            await TapItem(breed);
+            await Tap("Submit");
+            Assert.Equal(4, Alerts.Count(a => a.Contains("Data saved")));
             await Do("back");
             await Until(() => Screen.Contains(breed + ": 1234"));
+            Assert.DoesNotContain(breed + ": 4321", Screen);
+            Assert.Contains(await Service<IChickenInService>().GetChickenInsAsync(HouseA2), c => c.BreedingName == breed && c.NoChickenIn == 4321);
 
             var saved = (await Service<IChickenInService>().GetChickenInsAsync(HouseA1)).Single(c => c.BreedingName == breed);
             Environment.SetEnvironmentVariable("POUTRY_GPS", null);
@@ -212,20 +219,28 @@ namespace PoutryApps.Tests
             var confirmed = _random.Next(101, 499);
             var rejected = confirmed + 500;
             await EnterMain(house: 3);
-            var confirmedGuid = await Sell(HouseB1, confirmed);
-            var rejectedGuid = await Sell(HouseB1, rejected);
+            var confirmedGuid = await Sell(HouseB1, confirmed, new DateTime(2026, 12, 10));
+            var rejectedGuid = await Sell(HouseB1, rejected, new DateTime(2026, 11, 5));
             await OpenChickenMenu();
             await Tap("Sale confirmation");
             await Until(() => Current is ChickenSoldConfirmationListView && Screen.Contains($"Total quantity: {rejected}"));
 
+            // After a page left without acting, the next sale keeps its own date, and a sale left so opens again.
             await TapItem($"Total quantity: {confirmed}");
             await Until(() => Current is ChickenSoldConfirmationView);
-            await Tap("Confirm");
-            await Until(() => Current is ChickenSoldConfirmationListView && !Screen.Contains($"Total quantity: {confirmed}"));
+            await Do("back");
+            await TapItem($"Total quantity: {rejected}");
+            await Until(() => Current is ChickenSoldConfirmationView);
+            Assert.Contains("Entry: 05/11/2026", Screen);
+            await Do("back");
             await TapItem($"Total quantity: {rejected}");
             await Until(() => Current is ChickenSoldConfirmationView);
             await Tap("Reject");
             await Until(() => Current is ChickenSoldConfirmationListView && !Screen.Contains($"Total quantity: {rejected}"));
+            await TapItem($"Total quantity: {confirmed}");
+            await Until(() => Current is ChickenSoldConfirmationView);
+            await Tap("Confirm");
+            await Until(() => Current is ChickenSoldConfirmationListView && !Screen.Contains($"Total quantity: {confirmed}"));
 
             var sales = await Service<IChickenSoldService>().GetChickenSoldsAsync(HouseB1);
             Assert.Equal(2, sales.Single(s => s.Guid == confirmedGuid).ConfirmationStatusId);

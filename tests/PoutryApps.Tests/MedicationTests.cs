@@ -77,20 +77,23 @@ namespace PoutryApps.Tests
 
             await Do("tap 1");
             Assert.IsType<MedicationCreateView>(Current);
-            await Do("type 1 " + name, "type 4 Kháng sinh", "type 5 Enrofloxacin", "type 6 Vemedim", "tap 7");
+            await Do("type 1 " + name, "toggle 2", "type 4 Kháng sinh", "type 5 Enrofloxacin", "type 6 Vemedim", "tap 7");
             Assert.Contains(SharedResources.str_DataSaved, LastAlert);
+            Assert.Contains("[2] Switch: off", Screen);
+            // Switched on, the medication is a vaccine that the vaccine schedule's picker offers.
+            Assert.Contains(await AppContainer.Resolve<IMedicationService>().GetMedicationsByTypeIdFromServerAsync(2), m => m.MedicationName == name);
             await Do("back");
             await Until(() => Screen.Contains(name + " | Kháng sinh | Dosage:  | Manufacturer: Vemedim"));
 
             await Do("tap " + Row(name));
             Assert.IsType<MedicationDetailView>(Current);
             Assert.Contains("Editor Active ingredient: Enrofloxacin", Screen);
-            await Do("type 4 Bayer", "tap 5");
+            await Do("type 5 Bayer", "tap 6");
             await Until(() => Current is MedicationListView);
             await Refresh();
             Assert.Contains(name + " | Kháng sinh | Dosage:  | Manufacturer: Bayer", Screen);
 
-            await Do("tap " + Row(name), "tap 6");
+            await Do("tap " + Row(name), "tap 7");
             await Until(() => Current is MedicationListView);
             Assert.DoesNotContain(name, Screen);
             await Refresh();
@@ -101,9 +104,11 @@ namespace PoutryApps.Tests
         public async Task MedicationLot_CreateWithSearchPopupEditDelete()
         {
             var medication = Unique("Med");
+            var other = Unique("Med");
             var lot = Unique("LOT");
             await EnterMain();
             await CreateMedication(medication);
+            await CreateMedication(other);
             await OpenMedicationMenu(2);
             await Until(() => Current is MedicationLotListView);
 
@@ -121,10 +126,14 @@ namespace PoutryApps.Tests
 
             await Do("tap " + Row(lot));
             await Until(() => Current is MedicationLotDetailView && Screen.Contains("Select a medication: " + medication));
+            await Do("tap 2");
+            await Until(() => Current is MedicationSearchView && Screen.Contains(other));
+            await Do("type 1 " + other, "tap 2.1", "tap 3");
+            Assert.Contains("Select a medication: " + other, Screen);
             await Do("type 3 " + lot + "A", "tap 6");
             await Until(() => Current is MedicationLotListView);
             await Refresh();
-            Assert.Contains(medication + " | " + lot + "A", Screen);
+            Assert.Contains(other + " | " + lot + "A", Screen);
 
             await Do("tap " + Row(lot), "tap 7");
             await Until(() => Current is MedicationLotListView);
@@ -170,9 +179,11 @@ namespace PoutryApps.Tests
         public async Task VaccineSchedule_RegisterViewEditDelete()
         {
             var vaccine = Unique("Vac");
+            var second = Unique("Vac");
             var day = Random.Shared.Next(1000, 5000);
             await EnterMain();
             await CreateMedication(vaccine, 2);
+            await CreateMedication(second, 2);
             await OpenMedicationMenu(4);
             await Until(() => Current is ListVaccineScheduleView);
 
@@ -180,11 +191,19 @@ namespace PoutryApps.Tests
             await Until(() => Current is RegisterVaccineScheduleView && Screen.Contains("Chuồng A2"));
             await Do("type 2 " + day, "tap 5");
             await Until(() => Current is MedicationSearchView && Screen.Contains(vaccine));
-            await Do("type 1 " + vaccine, "tap 2.1", "tap 3");
+            await Do("type 1 " + vaccine, "tap 2.1", "tap 3", "tap 9");
+            await Until(() => Current is MedicationSearchView && Screen.Contains(second));
+            await Do("type 1 " + second, "tap 2.1", "tap 3");
             await Do("tap " + Row("Chuồng A2"), "tap 16");
             Assert.Contains(SharedResources.str_DataSaved, LastAlert);
+            // The next registration, with Vaccine 1 only, keeps none of the previous vaccines.
+            await Do($"type 2 {day + 2}", "tap 5");
+            await Until(() => Current is MedicationSearchView && Screen.Contains(second));
+            await Do("type 1 " + second, "tap 2.1", "tap 3", "tap 16");
+            Assert.Equal(2, Alerts.Count(a => a.Contains(SharedResources.str_DataSaved)));
             await Do("back");
-            await Until(() => Screen.Contains($"Day old: {day} | Vaccine 1: {vaccine} |"));
+            await Until(() => Screen.Contains($"Day old: {day} | Vaccine 1: {vaccine} | Vaccine 2: {second} |"));
+            Assert.Contains($"Day old: {day + 2} | Vaccine 1: {second} | Vaccine 2:  |", Screen);
 
             await Do("tap " + Row($"Day old: {day} |"));
             await Until(() => Current is VaccineScheduleDetailView && Screen.Contains("Select a vaccine: " + vaccine) && Screen.Contains("on | Chuồng A2"));

@@ -43,8 +43,8 @@ namespace PoutryApps.ViewModels.ChickenSoldConfirmation
         }
 
         /// <summary>
-        /// Kept while the confirmation page is open, since that page binds to it; a reload clears
-        /// it.
+        /// Kept while the confirmation page is open, since that page binds to it; closing the page
+        /// or a reload clears it.
         /// </summary>
         public ChickenSoldConfirmationModel SelectedChickenSoldConfirmation
         {
@@ -70,6 +70,8 @@ namespace PoutryApps.ViewModels.ChickenSoldConfirmation
         {
             var confirmationView = new ChickenSoldConfirmationView();
             confirmationView.BindingContext = this;
+            // Clearing the selection once the page closes lets the same sale be opened again.
+            confirmationView.Disappearing += (sender, e) => SelectedChickenSoldConfirmation = null;
 
             await _navigationService.NavigateToAsync(Page, confirmationView);
         }

@@ -806,14 +806,16 @@ namespace PoutryApps.ViewModels.Report
         }
 
         /// <summary>
-        /// This resets the three medication names and DayOld to 0. The medication guids and
-        /// ListHouseGuid keep their values.
+        /// This resets the three medications and DayOld to 0. ListHouseGuid keeps its value.
         /// </summary>
         public void ClearForm()
         {
             this.MedicationName1 = String.Empty;
             this.MedicationName2 = String.Empty;
             this.MedicationName3 = String.Empty;
+            this.MedicationGuid1 = String.Empty;
+            this.MedicationGuid2 = String.Empty;
+            this.MedicationGuid3 = String.Empty;
             this.DayOld = 0;
         }
 
