@@ -52,12 +52,13 @@ namespace PoutryApps.ViewModels
 
         /// <summary>
         /// A fresh model is swapped in after the message so listeners keep the sent instance. The
-        /// chosen type is not reset here.
+        /// chosen type stays picked and goes into the fresh model.
         /// </summary>
         private void ClearForm()
         {
             VehicleModel = new VehicleModel();
             VehicleName = string.Empty;
+            SelectedVehicleType = SelectedVehicleType;
         }
         #endregion               
     }

@@ -44,6 +44,17 @@ namespace PoutryApps.Tests
         private string Row(params string[] texts) =>
             Screen.Split('\n').First(l => l.StartsWith("    ") && texts.All(l.Contains)).Trim().Split(' ')[0];
 
+        /// <summary>Side menu -> Farm -> the shrimp farm and its first house.</summary>
+        private async Task SwitchFarm()
+        {
+            await Do("menu", "tap 3.2");
+            await Until(() => Current is Views.Farm.FarmView && Screen.Contains("Trại tôm Cần Giờ"));
+            await Do("tap " + Row("Trại tôm Cần Giờ"), "tap 3");
+            await Until(() => Current is Views.FarmHouse.FarmHousePopUpView && Screen.Contains("1.1 "));
+            await Do("tap 1.1", "tap 2");
+            await Until(() => Current is AquaHomePage);
+        }
+
         private int Saved => Alerts.Count(a => a.Contains(SharedResources.str_DataSaved));
 
         /// <summary>A new disinfectant and one lot of it; returns the lot.</summary>
@@ -83,6 +94,12 @@ namespace PoutryApps.Tests
             await Refresh();
             Assert.Contains(first + "x", Screen);
             Assert.DoesNotContain(second, Screen);
+
+            // Another farm lists its own disinfectants.
+            await SwitchFarm();
+            await OpenMenu(Disinfection, 1);
+            await Until(() => Current is DisinfectantListView && !((BaseViewModel)Current.BindingContext).IsBusy);
+            Assert.DoesNotContain(first, Screen);
         }
 
         [Fact]
@@ -114,6 +131,14 @@ namespace PoutryApps.Tests
             Assert.DoesNotContain(second, Screen);
             await Do("tap " + Row(first + "x"));
             Assert.Contains("Switch: on", Screen);
+
+            // On another farm the lot form doesn't offer this farm's disinfectants.
+            await SwitchFarm();
+            await OpenMenu(Disinfection, 2);
+            await Until(() => Current is DisinfectantLotListView);
+            await Do("tap 1");
+            Assert.IsType<DisinfectantLotCreateView>(Current);
+            Assert.DoesNotContain(disinfectant, Screen);
         }
 
         [Fact]

@@ -103,10 +103,12 @@ namespace PoutryApps.Tests
             await Do("menu", "tap 3.7", "tap 6", "tap 1");
             await Until(() => Current is VehicleListView && NotBusy);
 
+            // The next vehicle keeps the type picked for the one before.
             var plate = "51C-" + Letters();
-            await Do("tap 1", $"type 2 {plate}", "tap 1.1", "tap 3", "back");
-            Assert.Contains("Data saved", LastAlert);
-            await Until(() => Current is VehicleListView && Screen.Contains($"Truck | {plate}"));
+            var next = "51F-" + Letters();
+            await Do("tap 1", $"type 2 {plate}", "tap 1.1", "tap 3", $"type 2 {next}", "tap 3", "back");
+            Assert.Equal(2, Alerts.Count(a => a.Contains("Data saved")));
+            await Until(() => Current is VehicleListView && Screen.Contains($"Truck | {plate}") && Screen.Contains($"Truck | {next}"));
 
             var renamed = "51D-" + Letters();
             await Do($"tap {Row(plate)}", $"type 2 {renamed}", "tap 1.3", "tap 3");
@@ -121,6 +123,8 @@ namespace PoutryApps.Tests
         public async Task Expenses_TwoNewTypesThenRecordEditDelete_ChosenTypeSavedAndTotalFollows()
         {
             await EnterA1();
+            // A type known before the form opens, so the form's type list is cached.
+            await AppContainer.Resolve<IExpenseService>().CreateExpeneAsync(new ExpenseModel { ExpenseName = "Exp " + Letters() });
             await Do("tap 5");
             await Until(() => Current is ExpenseTransactionListView && NotBusy);
             var list = Vm<ExpenseTransactionListViewModel>();
@@ -143,6 +147,15 @@ namespace PoutryApps.Tests
             await Do($"tap {Row(first)}", "tap 6");
             await Until(() => Current is ExpenseTransactionListView && !Screen.Contains(first));
             Assert.Equal(Ui(() => list.ExpenseTransactions.Sum(t => t.TotalCost)), Ui(() => list.TotalExpenses));
+
+            // An expense of another house stays out of this list and its total.
+            var total = Ui(() => list.TotalExpenses);
+            await Do("tap 1");
+            await Until(() => Current is ExpenseTransactionCreateView && NotBusy);
+            await Do("tap 1.2", $"tap {Row(second)}", "type 5 777", "tap 6", "back");
+            Assert.Contains("Data saved", LastAlert);
+            Assert.DoesNotContain(second, Screen);
+            Assert.Equal(total, Ui(() => list.TotalExpenses));
         }
 
         [Fact]
@@ -153,8 +166,11 @@ namespace PoutryApps.Tests
             await Until(() => Current is WaterQualityListView && NotBusy);
 
             var temp = ((Random.Shared.Next(200, 399) * 10 + 7) / 100.0).ToString(CultureInfo.InvariantCulture);
-            await Do("tap 1", "tap 3.2", "type 7 7.4", $"type 9 {temp}", "type 11 5.5", "tap 19.1", "tap 24", "back");
+            await Do("tap 1", $"date 2 {DateTime.Today.AddDays(-2):yyyy-MM-dd}", "tap 3.2", "type 7 7.4", $"type 9 {temp}", "type 11 5.5", "tap 19.1", "tap 24");
             Assert.Contains("Data saved", LastAlert);
+            // The cleared form shows the date the next reading gets; a reading of another house stays out of the list.
+            Assert.Contains($"DatePicker: {DateTime.Today:yyyy-MM-dd}", Screen);
+            await Do("back");
             await Until(() => Current is WaterQualityListView && Screen.Contains($"PM | pH : 7.4 | Temperature : {temp}"));
 
             await Do($"tap {Row(temp)}", "type 6 8.2", "tap 23");
@@ -163,6 +179,11 @@ namespace PoutryApps.Tests
             await Do($"tap {Row(temp)}", "tap 24");
             await Until(() => Current is WaterQualityListView && !Screen.Contains(temp));
             Assert.DoesNotContain(await AppContainer.Resolve<IWaterQualityService>().GetWaterQualitysByFarmHouseGuid(HouseA1), w => w.Temp.ToString(CultureInfo.InvariantCulture) == temp);
+
+            // A reading of another house stays out of this list.
+            await Do("tap 1", "tap 1.2", "tap 3.1", "type 7 6.6", $"type 9 {temp}", "type 11 4.4", "tap 19.2", "tap 24", "back");
+            Assert.Contains("Data saved", LastAlert);
+            Assert.DoesNotContain(temp, Screen);
         }
 
         [Fact]
@@ -217,6 +238,11 @@ namespace PoutryApps.Tests
             await Do($"tap {Row(good)}", "tap 18");
             await Until(() => Current is FeedBackListView && !Screen.Contains(good));
             Assert.DoesNotContain(await AppContainer.Resolve<IFeedBackService>().GetFeedBacksByFarmHouseGuid(HouseA1), f => f.AdvantagesOfFeed == good);
+
+            // A feedback of another house stays out of this list.
+            await Do("tap 1", "tap 1.2", $"type 4 {good}", "tap 18", "back");
+            Assert.Contains("Data saved", LastAlert);
+            Assert.DoesNotContain(good, Screen);
         }
 
         [Fact]

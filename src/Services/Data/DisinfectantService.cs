@@ -74,7 +74,7 @@ namespace PoutryApps.Services.Data
                 }).ToList();
 
                 // The cache key is not tied to the farm guid, so the stored list belongs to
-                // whichever farm was last fetched.
+                // whichever farm was last fetched; choosing a farm drops it.
                 _settingService.AddItem("DisinfectantList", items);
 
                 return items;

@@ -50,9 +50,8 @@ namespace PoutryApps.Services.Data
                 ExpenseName = j.ExpenseName
             }).ToList();
 
-            // Entries expire 20 seconds after insertion, so a create, update or delete here shows
-            // up in the list within that window at most, because none of them clears the cache
-            // key.
+            // Entries expire 20 seconds after insertion. A create clears the cache key, so a new
+            // type shows at once; an update or delete shows up within that window at most.
             await Cache.InsertObject(CacheConstants.Expense, expenseModels, DateTimeOffset.Now.AddSeconds(20));
             return expenseModels;
         }
@@ -69,6 +68,8 @@ namespace PoutryApps.Services.Data
                     ExpenseName = expenseModel.ExpenseName,
                 };
                 var response = await _genericRepository.PostAsync<ExpenseDto>(APISettings.BaseUrl, APISettings.Expense, model, _settingsService.UserTokkenSetting);
+                // A null entry reads back as a miss, so the next list read has the new type.
+                await Cache.InsertObject<List<ExpenseModel>>(CacheConstants.Expense, null);
                 return response;
 
             }

@@ -163,6 +163,7 @@ namespace PoutryApps.ViewModels.ExpenseTransaction
 
         private void OnExpenseTransactionAdded(ExpenseTransactionModel expenseTransactionModel)
         {
+            if (expenseTransactionModel.FarmHouseGuid != HouseGuid) return;
             // If the list has never loaded, a full reload fetches the new entry instead of adding
             // to a null collection.
             if (ExpenseTransactions == null)

@@ -102,6 +102,9 @@ namespace PoutryApps.ViewModels.Farm
                 // read the new farm.
                 _settingsService.FarmGuidSetting = SelectedFarm.FarmGuid;
                 _settingsService.FarmNameSetting = SelectedFarm.FarmName;
+                // Lists cached for the previous farm are dropped.
+                _settingsService.DeleteItem("DisinfectantList");
+                _settingsService.DeleteItem("EmployeeList");
 
                 await Page.Navigation.PushPopupAsync(new FarmHousePopUpView());
             }

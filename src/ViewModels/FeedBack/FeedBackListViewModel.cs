@@ -133,6 +133,7 @@ namespace PoutryApps.ViewModels.FeedBack
         }
         private void OnFeedBackAdded(FeedBackModel feedBackModel)
         {
+            if (feedBackModel.FarmHouseGuid != HouseGuid) return;
             // A message can arrive before the first load sets FeedBacks; a reload then replaces
             // the local add.
             if(FeedBacks == null)

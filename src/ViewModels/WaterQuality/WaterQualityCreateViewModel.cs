@@ -51,6 +51,7 @@ namespace PoutryApps.ViewModels.WaterQuality
         void ClearForm()
         {
             _waterQuality = new WaterQualityModel(HouseGuid);
+            OnPropertyChanged(nameof(EventDate));
             Transparance = null;
             pH = 0;
             Temp = 0;

@@ -135,6 +135,7 @@ namespace PoutryApps.ViewModels.WaterQuality
 
         private void OnWaterQualityAdded(WaterQualityModel waterQualityModel)
         {
+            if (waterQualityModel.FarmHouseGuid != HouseGuid) return;
             if(WaterQualities == null)
             {
                 OnRefresh();
