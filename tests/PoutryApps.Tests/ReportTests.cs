@@ -66,6 +66,9 @@ namespace PoutryApps.Tests
             await Do("tap " + button);
         }
 
+        /// <summary>The "1.i" number of a house in the page's house picker.</summary>
+        private string HouseItem(string name) => Screen.Split('\n').First(l => l.StartsWith("    1.") && l.EndsWith(" " + name)).Trim().Split(' ')[0];
+
         private async Task<AquaConnectReportViewModel> OpenSummary()
         {
             await OpenReport(1);
@@ -159,6 +162,10 @@ namespace PoutryApps.Tests
             Assert.Equal(((DateTime?)Start, 1d, 1d), (detail.ArrivalDate, detail.ChickenRemovelsByDay, detail.TotalChickenRemovel));
             Assert.Equal((200d, 190d, 0d, 175), (detail.Bw1stWeek, detail.EvbenexNorm1, detail.Bw2stWeek, detail.EvbenexNormFeedInTake));
 
+            // Another house picked on the page shows that house's figures.
+            await Do($"tap {HouseItem("Chuồng A1")}");
+            await Until(() => !detail.IsBusy && detail.AgeDay != 29 && Screen.Contains("Label: Chuồng A1"));
+
             await FeedOut(house, feed, 99.5, Day(29));
             await Do("back", "tap 2");
             await Until(() => list.ListDailyReport.Single(r => r.HouseGuid == house).ChickenFeedInTakes == 99.9);
@@ -186,6 +193,10 @@ namespace PoutryApps.Tests
             var statuses = Ui(() => ((VaccineScheduleReportViewModel)Vm).VaccineScheduleModels.Select(v => (v.IsStatus1, v.IsStatus2)).ToList());
             Assert.Equal(new[] { (1, 2), (3, 0) }, statuses);
             Assert.Contains("Vắc-xin Gumboro | Done | Overdue", Screen);
+
+            // Another house picked on the page shows that house's schedule.
+            await Do($"tap {HouseItem("Chuồng A1")}");
+            await Until(() => Vm is VaccineScheduleReportViewModel { IsBusy: false, HouseGuid: "b1000000-0000-4000-8000-000000000001" } && !Screen.Contains($"{Day(40):dd/MM/yyyy}"));
         }
 
         [Fact]

@@ -55,9 +55,9 @@ namespace PoutryApps.ViewModels.Report
         private void OnFarmHouseSelected(object sender, EventArgs e)
 
         {
-             // Blocks the event thread until the report has loaded; exceptions are caught inside
-             // GetDailyReportDetail, so none reach this handler.
-             GetDailyReportDetail().GetAwaiter().GetResult();
+             // Not awaited; exceptions are caught inside GetDailyReportDetail, so none reach this
+             // handler.
+             GetDailyReportDetail().ConfigureAwait(false).GetAwaiter();
         }
 
 

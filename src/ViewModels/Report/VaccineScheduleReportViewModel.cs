@@ -36,14 +36,13 @@ namespace PoutryApps.ViewModels.Report
                 await LoadFarmHouseAsync();
                 await GetVaccineScheduleReportAsync();
             });
-            // The report reloads whenever a house is selected. The handler returns only after the
-            // whole load has finished.
+            // The report reloads whenever a house is selected; the handler doesn't wait for it.
             OnFarmHouseSelectedHandler += OnFarmHouseSelected;
         }
 
         private void OnFarmHouseSelected(object sender, EventArgs e)
         {
-            GetVaccineScheduleReportAsync().GetAwaiter().GetResult();
+            GetVaccineScheduleReportAsync().ConfigureAwait(false).GetAwaiter();
         }
         public VaccineScheduleReportModel VaccineScheduleReportModels
         {
