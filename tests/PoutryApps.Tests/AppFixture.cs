@@ -122,9 +122,15 @@ namespace PoutryApps.Tests
         protected async Task EnterMain(string user = "admin", string password = "admin123", int farm = 1, int house = 1)
         {
             await LogIn(user, password);
-            await Until(() => Current is FarmView);
+            await PickFarm(farm, house);
+        }
+
+        /// <summary>On the farm page: picks the farm and the house by their row numbers, and reaches the main page.</summary>
+        protected async Task PickFarm(int farm = 1, int house = 1)
+        {
+            await Until(() => Current is FarmView && Screen.Contains($"2.{farm} "));
             await Do($"tap 2.{farm}", "tap 3");
-            await Until(() => Current is PoutryApps.Views.FarmHouse.FarmHousePopUpView);
+            await Until(() => Current is PoutryApps.Views.FarmHouse.FarmHousePopUpView && Screen.Contains($"1.{house} "));
             await Do($"tap 1.{house}", "tap 2");
             await Until(() => Current is AquaHomePage);
         }

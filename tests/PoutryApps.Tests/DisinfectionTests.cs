@@ -44,15 +44,12 @@ namespace PoutryApps.Tests
         private string Row(params string[] texts) =>
             Screen.Split('\n').First(l => l.StartsWith("    ") && texts.All(l.Contains)).Trim().Split(' ')[0];
 
-        /// <summary>Side menu -> Farm -> the shrimp farm and its first house.</summary>
+        /// <summary>Side menu -> Farm -> the shrimp farm (the second row) and its first house.</summary>
         private async Task SwitchFarm()
         {
             await Do("menu", "tap 3.2");
-            await Until(() => Current is Views.Farm.FarmView && Screen.Contains("Trại tôm Cần Giờ"));
-            await Do("tap " + Row("Trại tôm Cần Giờ"), "tap 3");
-            await Until(() => Current is Views.FarmHouse.FarmHousePopUpView && Screen.Contains("1.1 "));
-            await Do("tap 1.1", "tap 2");
-            await Until(() => Current is AquaHomePage);
+            await Until(() => Current is Views.Farm.FarmView && Screen.Contains("2.2 Farm name | Trại tôm Cần Giờ"));
+            await PickFarm(farm: 2);
         }
 
         private int Saved => Alerts.Count(a => a.Contains(SharedResources.str_DataSaved));
