@@ -26,15 +26,15 @@ namespace PoutryApps.Services.Data
         }
 
         /// <summary>
-        /// Serves any non-empty cached list no matter which house is passed. An empty cache counts
-        /// as a miss and falls through to the active-employee query.
+        /// Serves a non-empty cached list only when it holds active employees of the house passed.
+        /// Any other cache content counts as a miss and falls through to the active-employee query.
         /// </summary>
         public async Task<List<EmployeeModel>> GetActiveEmployeesAsync(string houseGuid)
         {
             try
             {
                 var items = _settingService.GetItem<List<EmployeeModel>>("EmployeeList");
-                if (items != null && items.Count > 0)
+                if (items != null && items.Count > 0 && items.All(m => m.HouseGuid == houseGuid && m.IsStillWork))
                 {
                     return items;
                 }
