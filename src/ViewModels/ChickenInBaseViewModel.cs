@@ -116,12 +116,16 @@ namespace PoutryApps.ViewModels
 
         private void OnBreedingAdded(BreedingModel breedingModel)
         {
+            if (Breedings == null)
+                Breedings = new ObservableCollection<BreedingModel>();
             Breedings.Add(breedingModel);
             SelectedBreeding = breedingModel;
         }
 
         private void OnBreedingSupplierAdded(BreedingSupplierModel breedingSupplierModel)
         {
+            if (BreedingSuppliers == null)
+                BreedingSuppliers = new ObservableCollection<BreedingSupplierModel>();
             BreedingSuppliers.Add(breedingSupplierModel);
             SelectedBreedingSupplier = breedingSupplierModel;
         }
