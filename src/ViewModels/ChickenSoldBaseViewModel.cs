@@ -253,9 +253,9 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.TotalWeightOfType1 = value;
                 OnPropertyChanged(nameof(TotalWeightOfType1));
 
-                // A weight changes head count, revenue and weight per area; setting a weight to 0
-                // leaves all three stale.
-                if (value > 0)
+                // A weight changes head count, revenue and weight per area, so all three are
+                // recomputed, including when a weight is set back to 0.
+                if (value >= 0)
                 {
                     CalculateTotalQuantity();
                     CalculateTotalPrice();
@@ -272,7 +272,7 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.TotalWeightOfType2 = value;
                 OnPropertyChanged(nameof(TotalWeightOfType2));
 
-                if (value > 0)
+                if (value >= 0)
                 {
                     CalculateTotalQuantity();
                     CalculateTotalPrice();
@@ -288,7 +288,7 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.TotalWeightOfType3 = value;
                 OnPropertyChanged(nameof(TotalWeightOfType3));
 
-                if (value > 0)
+                if (value >= 0)
                 {
                     CalculateTotalQuantity();
                     CalculateTotalPrice();
@@ -305,9 +305,8 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.PriceOfType1 = value;
                 OnPropertyChanged(nameof(PriceOfType1));
 
-                // Lowering a price to 0 does not recompute, so TotalRevenue keeps the earlier
-                // amount.
-                if (value > 0)
+                // Lowering a price to 0 also recomputes TotalRevenue.
+                if (value >= 0)
                 {
                     CalculateTotalPrice();
                 }
@@ -321,7 +320,7 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.PriceOfType2 = value;
                 OnPropertyChanged(nameof(PriceOfType2));
 
-                if (value > 0)
+                if (value >= 0)
                 {
                     CalculateTotalPrice();
                 }
@@ -336,7 +335,7 @@ namespace PoutryApps.ViewModels
                 _chickenSoldModel.PriceOfType3 = value;
                 OnPropertyChanged(nameof(PriceOfType3));
 
-                if (value > 0)
+                if (value >= 0)
                 {
                     CalculateTotalPrice();
                 }
