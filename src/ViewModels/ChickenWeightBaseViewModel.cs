@@ -86,9 +86,9 @@ namespace PoutryApps.ViewModels
             {
                 _chickenWeightModel.FirstAvgWeight = value;
                 OnPropertyChanged(nameof(FirstAvgWeight));
-                // Only a positive sample triggers a recalculation, so setting a sample to 0 leaves
-                // AvgWeight at its previous value.
-                if (value > 0) CalculateAvgWeight();
+                // Every change triggers a recalculation, so setting a sample to 0 removes it
+                // from AvgWeight.
+                CalculateAvgWeight();
             }
         }
         public double SecondAvgWeight
@@ -98,7 +98,7 @@ namespace PoutryApps.ViewModels
             {
                 _chickenWeightModel.SecondAvgWeight = value;
                 OnPropertyChanged(nameof(SecondAvgWeight));
-                if (value > 0) CalculateAvgWeight();
+                CalculateAvgWeight();
             }
         }
         public double ThirdAvgWeight
@@ -108,7 +108,7 @@ namespace PoutryApps.ViewModels
             {
                 _chickenWeightModel.ThirdAvgWeight = value;
                 OnPropertyChanged(nameof(ThirdAvgWeight));
-                if (value > 0) CalculateAvgWeight();
+                CalculateAvgWeight();
             }
         }
         public double FourthAvgWeight
@@ -118,7 +118,7 @@ namespace PoutryApps.ViewModels
             {
                 _chickenWeightModel.FourthAvgWeight = value;
                 OnPropertyChanged(nameof(FourthAvgWeight));
-                if (value > 0) CalculateAvgWeight();
+                CalculateAvgWeight();
             }
         }
         public double HarvestingSize
