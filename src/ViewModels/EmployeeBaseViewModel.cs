@@ -36,7 +36,7 @@ namespace PoutryApps.ViewModels
                 await LoadEmployeeGenders();
                 // EmployeeGenders is null here if loading failed, since errors are only handed to
                 // the exception handler.
-                if (EmployeeGenders.Count > 0)
+                if (EmployeeGenders != null && EmployeeGenders.Count > 0)
                 {
                     SelectedGender = EmployeeGenders[0];
                 }
@@ -59,7 +59,7 @@ namespace PoutryApps.ViewModels
             {
                 await LoadFarmHouseAsync();
                 await LoadEmployeeGenders();
-                if (EmployeeGenders.Count > 0)
+                if (EmployeeGenders != null && EmployeeGenders.Count > 0)
                 {
                     // Selects the stored gender; with no match SelectedGender becomes null and
                     // EmployeeGenderId is reset to 0, which then fails validation.
