@@ -23,6 +23,7 @@ namespace PoutryApps.ViewModels
         private readonly Color ToolBarItemTextColor;
         private ObservableCollection<EmployeeModel> _employeeList;
         private EmployeeModel _selectedEmployee;
+        private EmployeeDetailViewModel _openedEmployeeDetail;
         /// <summary>
         /// Fixed per instance: each list screen is either the active list or the inactive list and
         /// never switches.
@@ -136,8 +137,8 @@ namespace PoutryApps.ViewModels
         private void OnEmployeeAdded(EmployeeModel employeeModel)
         {
             // Both the active and inactive lists receive this message; employees of another house
-            // are ignored.
-            if (employeeModel.HouseGuid != HouseGuid)
+            // or of the other working status are ignored.
+            if (employeeModel.HouseGuid != HouseGuid || employeeModel.IsStillWork != IsStillWorking)
             {
                 return;
             }
@@ -163,6 +164,12 @@ namespace PoutryApps.ViewModels
             }
             else
             {
+                // The iterator only refers to the list that opened the detail page.
+                if (employeeViewModel != _openedEmployeeDetail)
+                {
+                    return;
+                }
+
                 // The iterator may be stale or -1 when the item was not found; out-of-range
                 // messages are dropped instead of throwing.
                 if (employeeViewModel.Iterator < 0 || employeeViewModel.Iterator >= EmployeeList.Count)
@@ -198,7 +205,7 @@ namespace PoutryApps.ViewModels
             }
             else
             {
-                if (employeeViewModel.Iterator >= 0 && employeeViewModel.Iterator < EmployeeList.Count)
+                if (employeeViewModel == _openedEmployeeDetail && employeeViewModel.Iterator >= 0 && employeeViewModel.Iterator < EmployeeList.Count)
                 {
                     EmployeeList.RemoveAt(employeeViewModel.Iterator);
                 }
@@ -271,6 +278,7 @@ namespace PoutryApps.ViewModels
                 var iterator = EmployeeList.IndexOf(SelectedEmployee);
                 var employeeDetailView = new EmployeeDetailView();
                 var employeeDetailViewModel = new EmployeeDetailViewModel(employeeDetailView, SelectedEmployee.Clone(), iterator);
+                _openedEmployeeDetail = employeeDetailViewModel;
                 employeeDetailView.BindingContext = employeeDetailViewModel;
                 await _navigationService.NavigateToAsync(Page, employeeDetailView);
                 SelectedEmployee = null;
