@@ -27,7 +27,7 @@ namespace PoutryApps.ViewModels.Farm
 
 
         private ObservableCollection<PoultryFarm_UserModel> _farms;
-        private List<PoultryFarm_UserModel> _originalFarms;
+        private List<PoultryFarm_UserModel> _originalFarms = new List<PoultryFarm_UserModel>();
         private PoultryFarm_UserModel _selectedFarm;
         private string _searchKey;
 
@@ -36,7 +36,7 @@ namespace PoutryApps.ViewModels.Farm
             _farmService = AppContainer.Resolve<IPoultryFarm_UserService>();
             _settingsService = AppContainer.Resolve<ISettingService>();
 
-            // Starts a background load; _originalFarms is null until it finishes.
+            // Starts a background load; _originalFarms is empty until it finishes.
             LoadFarms();
         }
 
@@ -166,11 +166,11 @@ namespace PoutryApps.ViewModels.Farm
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // The exception is thrown again inside Task.Run and nothing awaits that task,
-                    // so it never reaches a handler here.
-                    throw;
+                    // Nothing awaits the task started by Task.Run, so the failure is handed to
+                    // the exception handler here.
+                    await _exceptionHandlerService.HandleException(ex);
                 }
                 finally
                 {
