@@ -62,9 +62,18 @@ namespace PoutryApps.ViewModels
             farmHouseModel.TotalChickenDead = 0;
             farmHouseModel.TotalChickenSold = 0;
             farmHouseModel.TotalChickenStart = 0;
-            // Unlike the edit path, this neither checks the bounds nor re-sorts; an index out of
-            // range throws here.
-            FarmHouseList[iterator] = farmHouseModel;
+            // Unlike the edit path, this does not re-sort; the entry is found by its house.
+            iterator = IndexOfHouse(farmHouseModel);
+            if (iterator >= 0)
+            {
+                FarmHouseList[iterator] = farmHouseModel;
+            }
+        }
+
+        private int IndexOfHouse(FarmHouseModel farmHouseModel)
+        {
+            var existing = FarmHouseList?.FirstOrDefault(f => f.HouseGuid == farmHouseModel.HouseGuid);
+            return existing == null ? -1 : FarmHouseList.IndexOf(existing);
         }
 
         public ICommand AddCommand { get => new Command(OnAddCommand); }
@@ -203,6 +212,7 @@ namespace PoutryApps.ViewModels
             }
             else
             {
+                iterator = IndexOfHouse(farmHouseModel);
                 if (iterator >= 0 && iterator < FarmHouseList.Count)
                 {
                     FarmHouseList[iterator] = farmHouseModel;
