@@ -130,7 +130,7 @@ namespace PoutryApps.ViewModels
             get => _farmHouseModel.Schedule;
             set
             {
-                if (value.Equals("None"))
+                if ("None".Equals(value))
                 {
                     _farmHouseModel.Schedule = null;
                 }
