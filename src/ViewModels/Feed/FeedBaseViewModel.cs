@@ -116,6 +116,10 @@ namespace PoutryApps.ViewModels.Feed
         /// </summary>
         private void OnFeedSupplierAdded(FeedSupplierModel feedSupplierModel)
         {
+            if (FeedSuppliers == null)
+            {
+                FeedSuppliers = new ObservableCollection<FeedSupplierModel>();
+            }
             FeedSuppliers.Add(feedSupplierModel);
             FeedSuppliers = new ObservableCollection<FeedSupplierModel>(FeedSuppliers.ToList());
 
