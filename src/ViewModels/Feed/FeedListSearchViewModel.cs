@@ -4,8 +4,7 @@ using PoutryApps.Views.Feed;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.ObjectModel;
-using System.Reactive.Linq;
-using System.Reactive.Threading.Tasks;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -26,6 +25,7 @@ namespace PoutryApps.ViewModels.Feed
         private ObservableCollection<FeedModel> _filteredFeedList;
         private FeedModel _selectedFeed;
         private string _feedSearchKey;
+        private int _searchVersion;
         #endregion
 
         #region Constructors
@@ -59,14 +59,18 @@ namespace PoutryApps.ViewModels.Feed
                 _feedSearchKey = value;
                 OnPropertyChanged(nameof(FeedSearchKey));
 
-                // Each keystroke starts a new fetch from offset 0 with the current key, and each
-                // result replaces the list. Fetches are not cancelled, so responses can arrive out
-                // of order.
+                // After a pause in typing, a fetch starts from offset 0 with the current key and
+                // its result replaces the list, unless a newer key was typed meanwhile.
+                int version = Interlocked.Increment(ref _searchVersion);
                 Task.Run(async () =>
                 {
-                    ObservableCollection<FeedModel> workPeriodModels = await FetchFeedsFromApi(0)
-                    .ToObservable()
-                    .Throttle(TimeSpan.FromMilliseconds(500));
+                    await Task.Delay(TimeSpan.FromMilliseconds(500));
+                    if (version != Volatile.Read(ref _searchVersion))
+                        return;
+
+                    ObservableCollection<FeedModel> workPeriodModels = await FetchFeedsFromApi(0);
+                    if (version != Volatile.Read(ref _searchVersion))
+                        return;
 
                     FilteredFeedList = workPeriodModels;
 
@@ -191,6 +195,7 @@ namespace PoutryApps.ViewModels.Feed
         {
             _dialogService.ShowLoading(_languageService.GetString("str_Loading"));
             IsBusy = true;
+            FilteredFeedList = new ObservableCollection<FeedModel>();
             await LoadData();
         }
         #endregion
