@@ -86,14 +86,16 @@ namespace PoutryApps.ViewModels
 
                 // Each keystroke starts its own fetch from skip 0. Throttle is applied to a task
                 // observable that has a single value, so it only delays that value by 500 ms.
-                // Responses that finish out of order can leave FeedList showing an older search.
+                // Responses for a search key that is no longer current are discarded.
+                string searchKey = value;
                 Task.Run(async () =>
                 {
                     ObservableCollection<FeedModel> tempFeedList = await FetchFeedsFromApi(0)
                         .ToObservable()
                         .Throttle(TimeSpan.FromMilliseconds(500));
 
-                    this.FeedList = tempFeedList;
+                    if (searchKey == _feedSearchKey)
+                        this.FeedList = tempFeedList;
                 });
             }
         }
@@ -133,8 +135,8 @@ namespace PoutryApps.ViewModels
         }
 
         /// <summary>
-        /// Neither startup nor refresh clears FeedList, so a refresh appends the next page rather
-        /// than reloading from the start.
+        /// Startup does not clear FeedList; a refresh clears it so the list reloads from the
+        /// start.
         /// </summary>
         private async Task OnStartup()
         {
@@ -150,6 +152,7 @@ namespace PoutryApps.ViewModels
         {
             _dialogService.ShowLoading(_languageService.GetString("str_Loading"));
             IsBusy = true;
+            FeedList = new ObservableCollection<FeedModel>();
             await LoadData();
         }
 
