@@ -45,9 +45,9 @@ namespace PoutryApps.ViewModels
             set
             {
                 _medicationSearchKey = value;
-                // Filtering uses the cached list and makes no server call. It fails if typing
-                // starts before the list has loaded, if the key is null, or if any name is null.
-                FilteredMedicationList = new ObservableCollection<MedicationModel>(_originalMedicationList.Where(m => m.MedicationName.ToLower().Contains(MedicationSearchKey.ToLower())));
+                // Filtering uses the cached list and makes no server call. Before the list has
+                // loaded nothing matches, and a null key or name is treated as empty.
+                FilteredMedicationList = new ObservableCollection<MedicationModel>((_originalMedicationList ?? new List<MedicationModel>()).Where(m => (m.MedicationName ?? string.Empty).ToLower().Contains((MedicationSearchKey ?? string.Empty).ToLower())));
                 OnPropertyChanged(nameof(MedicationSearchKey));
             }
         }
