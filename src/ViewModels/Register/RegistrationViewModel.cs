@@ -458,7 +458,8 @@ namespace PoutryApps.ViewModels.Register
                     List<GlobalLocationModel> list = await _globalLocationService.GetProvince(countryCode);
                     // The list is replaced, not filled in place, and the change notification lets
                     // the binding pick up the new collection.
-                    Provinces = new ObservableCollection<GlobalLocationModel>(list);
+                    if (countryCode == CountryCode)
+                        Provinces = new ObservableCollection<GlobalLocationModel>(list);
                 }
             }
             catch (Exception e)
@@ -482,7 +483,8 @@ namespace PoutryApps.ViewModels.Register
                 {
                     IsBusy = true;
                     List<GlobalLocationModel> list = await _globalLocationService.GetDistrict(countryCode, provinceCode);
-                    Districts = new ObservableCollection<GlobalLocationModel>(list);
+                    if (countryCode == CountryCode && provinceCode == ProvinceCode)
+                        Districts = new ObservableCollection<GlobalLocationModel>(list);
                 }
             }
             catch (Exception e)
@@ -505,7 +507,8 @@ namespace PoutryApps.ViewModels.Register
                 {
                     IsBusy = true;
                     List<GlobalLocationModel> list = await _globalLocationService.GetWards(countryCode, districtCode);
-                    Wards = new ObservableCollection<GlobalLocationModel>(list);
+                    if (countryCode == CountryCode && districtCode == DistrictCode)
+                        Wards = new ObservableCollection<GlobalLocationModel>(list);
                 }
             }
             catch (Exception e)
