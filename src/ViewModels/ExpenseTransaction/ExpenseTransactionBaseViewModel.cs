@@ -169,10 +169,12 @@ namespace PoutryApps.ViewModels.ExpenseTransaction
         }
 
         /// <summary>
-        /// Assumes Expenses has been loaded; a type added before the first load would find it null.
+        /// A type added before the first load starts the list.
         /// </summary>
         private void OnExpenseAdded(ExpenseModel expenseModel)
         {
+            if (Expenses == null)
+                Expenses = new ObservableCollection<ExpenseModel>();
             Expenses.Add(expenseModel);
             SelectedExpense = expenseModel;
         }
