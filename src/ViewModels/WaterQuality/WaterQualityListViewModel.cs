@@ -73,6 +73,7 @@ namespace PoutryApps.ViewModels.WaterQuality
             // Both refresh paths show a loading dialog that nothing here hides.
             _dialogService.ShowLoading(_languageService.GetString("str_Loading"));
             IsBusy = true;
+            this.WaterQualities = new ObservableCollection<WaterQualityModel>();
             await LoadListData();
         }
 
