@@ -141,7 +141,8 @@ namespace PoutryApps.Tests
             await Until(() => Current is ChickenWeightView && Screen.Contains(breeding.BreedingName));
             await TapItem(breeding.BreedingName);
 
-            await Do("type 7 1.8", "type 9 2", $"type 15 {size}");
+            // A sample set back to 0 leaves the average.
+            await Do("type 7 1.8", "type 9 2", "type 11 3", "type 11 0", $"type 15 {size}");
             Assert.Contains("Entry: 1.9", Screen);
             await Tap("Submit");
             // The form keeps the breed for the next sample.
@@ -179,7 +180,8 @@ namespace PoutryApps.Tests
             await Until(() => Current is ChickenSoldView && Screen.Contains(breeding.BreedingName) && Screen.Contains("Hóc Môn"));
 
             await TapItem(breeding.BreedingName);
-            await Do($"type 9 {size}", "type 11 100", "type 17 30000");
+            // A grade weight set back to 0 leaves the revenue.
+            await Do($"type 9 {size}", "type 11 100", "type 17 30000", "type 13 50", "type 19 20000", "type 13 0");
             await TapItem("Hóc Môn");
             await Tap("Sale photos");
             await Until(() => Current is ChickenSoldImageView);

@@ -121,6 +121,8 @@ namespace PoutryApps.Tests
             await Do("scroll 4");
             await Until(() => !Screen.Contains("List: 20 items"));
             await Settle();
+            // Refresh reloads the first page.
+            await DoShowing("tap 3", "List: 20 items");
 
             // A search replaces the list with its first page; its last row coming on screen loads the next.
             await Do($"type 2 {_tag}");

@@ -212,6 +212,9 @@ namespace PoutryApps.Tests
             await Idle();
             Assert.Equal(mine, Ui(() => list.WaterQualities.Select(w => w.Guid).Where(mine.Contains).ToList()));
             Assert.DoesNotContain(a1, Ui(() => list.WaterQualities.Select(w => w.Guid).ToList()));
+
+            // Refresh reloads the first page.
+            await DoShowing("tap 3", "List: 20 items");
         }
 
         [Fact]
