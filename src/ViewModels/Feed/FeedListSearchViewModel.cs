@@ -68,11 +68,11 @@ namespace PoutryApps.ViewModels.Feed
                     if (version != Volatile.Read(ref _searchVersion))
                         return;
 
-                    ObservableCollection<FeedModel> workPeriodModels = await FetchFeedsFromApi(0);
+                    ObservableCollection<FeedModel> feedModels = await FetchFeedsFromApi(0);
                     if (version != Volatile.Read(ref _searchVersion))
                         return;
 
-                    FilteredFeedList = workPeriodModels;
+                    FilteredFeedList = feedModels;
 
                 });
             }
