@@ -33,7 +33,7 @@ namespace PoutryApps.ViewModels
             _feedService = AppContainer.Resolve<IFeedService>();
             _feedList = new ObservableCollection<FeedModel>();
 
-            MessagingCenter.Subscribe<FeedCreateViewModel, FeedModel>(this, "FeedAdded", (feedDetailViewModel, feedModel) =>
+            MessagingCenter.Subscribe<FeedCreateViewModel, FeedModel>(this, "FeedAdded", (feedCreateViewModel, feedModel) =>
             {
                 OnFeedAdded(feedModel);
             });

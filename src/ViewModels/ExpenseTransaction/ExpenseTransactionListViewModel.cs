@@ -36,15 +36,15 @@ namespace PoutryApps.ViewModels.ExpenseTransaction
                 });
             
             MessagingCenter.Subscribe<ExpenseTransactionDetailViewModel, ExpenseTransactionModel>(this, "ExpenseTransactionEdited",
-                (expenseTransactionCreateViewModel, expenseTransactionModel) =>
+                (expenseTransactionDetailViewModel, expenseTransactionModel) =>
                 {
-                    OnExpenseTransactionEdited(expenseTransactionCreateViewModel, expenseTransactionModel);
+                    OnExpenseTransactionEdited(expenseTransactionDetailViewModel, expenseTransactionModel);
                 });
 
             MessagingCenter.Subscribe<ExpenseTransactionDetailViewModel, ExpenseTransactionModel>(this, "ExpenseTransactionDeleted",
-                (expenseTransactionCreateViewModel, expenseTransactionModel) =>
+                (expenseTransactionDetailViewModel, expenseTransactionModel) =>
                 {
-                    OnExpenseTransactionDeleted(expenseTransactionCreateViewModel, expenseTransactionModel);
+                    OnExpenseTransactionDeleted(expenseTransactionDetailViewModel, expenseTransactionModel);
                 });
 
             // The house is loaded before the handler is attached and before the first fetch, which

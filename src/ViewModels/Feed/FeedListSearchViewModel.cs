@@ -35,7 +35,7 @@ namespace PoutryApps.ViewModels.Feed
                 IFeedService>();
 
             MessagingCenter.Subscribe<FeedCreateViewModel, FeedModel>
-                (this, "FeedAdded", (feedDetailViewModel, feedModel) =>
+                (this, "FeedAdded", (feedCreateViewModel, feedModel) =>
                 {
                     OnFeedAdded(feedModel);
                 });
