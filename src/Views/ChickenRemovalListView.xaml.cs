@@ -7,14 +7,14 @@ namespace PoutryApps.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChickenRemovalListView : ContentPage
     {
-        readonly ChickenRemovalListViewModel _chickenInListViewModel;
+        readonly ChickenRemovalListViewModel _chickenRemovalListViewModel;
         public ChickenRemovalListView()
         {
             InitializeComponent();
-            _chickenInListViewModel = new ChickenRemovalListViewModel(this);
+            _chickenRemovalListViewModel = new ChickenRemovalListViewModel(this);
             // Every XAML binding on this page, including picker, list, refresh and toolbar,
             // resolves against this view model.
-            BindingContext = _chickenInListViewModel;
+            BindingContext = _chickenRemovalListViewModel;
         }
     }
 }
