@@ -21,7 +21,7 @@ namespace PoutryApps.ViewModels
     {
         private readonly IMedicationService _medicationService;
         private readonly int? _medicationTypeId;
-        private List<MedicationModel> _originalMedicationList;
+        private List<MedicationModel> _originalMedicationList = new List<MedicationModel>();
         private ObservableCollection<MedicationModel> _filteredMedicationList;
         private MedicationModel _selectedMedication;
         private string _medicationSearchKey;
@@ -31,8 +31,8 @@ namespace PoutryApps.ViewModels
             _medicationService = AppContainer.Resolve<IMedicationService>();
             _medicationTypeId = medicationTypeId;
 
-            // Loading runs in the background, so the list fields stay null until it finishes and,
-            // when offline, may stay null.
+            // Loading runs in the background, so the cached list stays empty and the filtered list
+            // null until it finishes, and may stay so when offline.
             Task.Run(async () =>
             {
                 await OnStartup();
@@ -47,7 +47,7 @@ namespace PoutryApps.ViewModels
                 _medicationSearchKey = value;
                 // Filtering uses the cached list and makes no server call. Before the list has
                 // loaded nothing matches, and a null key or name is treated as empty.
-                FilteredMedicationList = new ObservableCollection<MedicationModel>((_originalMedicationList ?? new List<MedicationModel>()).Where(m => (m.MedicationName ?? string.Empty).ToLower().Contains((MedicationSearchKey ?? string.Empty).ToLower())));
+                FilteredMedicationList = new ObservableCollection<MedicationModel>(_originalMedicationList.Where(m => (m.MedicationName ?? string.Empty).ToLower().Contains((MedicationSearchKey ?? string.Empty).ToLower())));
                 OnPropertyChanged(nameof(MedicationSearchKey));
             }
         }
