@@ -38,12 +38,12 @@ namespace PoutryApps.ViewModels
 
             MessagingCenter.Subscribe<FarmHouseViewModel, FarmHouseModel>(this, "FarmHouseEdited", (farmHouseViewModel, farmHouseModel) =>
             {
-                OnFarmHouseEdited(farmHouseModel, farmHouseViewModel.Iterator);
+                OnFarmHouseEdited(farmHouseModel);
             });
 
             MessagingCenter.Subscribe<FarmHouseViewModel, FarmHouseModel>(this, "ChickenLotClosed", (farmHouseViewModel, farmHouseModel) =>
             {
-                OnChickenLotClosed(farmHouseModel, farmHouseViewModel.Iterator);
+                OnChickenLotClosed(farmHouseModel);
             });
 
             Task.Run(async () =>
@@ -56,14 +56,14 @@ namespace PoutryApps.ViewModels
         /// Closing a lot resets the flock counters and start date locally to match the server,
         /// without reloading the list.
         /// </summary>
-        private void OnChickenLotClosed(FarmHouseModel farmHouseModel, int iterator)
+        private void OnChickenLotClosed(FarmHouseModel farmHouseModel)
         {
             farmHouseModel.StartDate = null;
             farmHouseModel.TotalChickenDead = 0;
             farmHouseModel.TotalChickenSold = 0;
             farmHouseModel.TotalChickenStart = 0;
             // Unlike the edit path, this does not re-sort; the entry is found by its house.
-            iterator = IndexOfHouse(farmHouseModel);
+            var iterator = IndexOfHouse(farmHouseModel);
             if (iterator >= 0)
             {
                 FarmHouseList[iterator] = farmHouseModel;
@@ -204,7 +204,7 @@ namespace PoutryApps.ViewModels
             }
         }
 
-        private void OnFarmHouseEdited(FarmHouseModel farmHouseModel, int iterator)
+        private void OnFarmHouseEdited(FarmHouseModel farmHouseModel)
         {
             if (FarmHouseList == null)
             {
@@ -212,8 +212,8 @@ namespace PoutryApps.ViewModels
             }
             else
             {
-                iterator = IndexOfHouse(farmHouseModel);
-                if (iterator >= 0 && iterator < FarmHouseList.Count)
+                var iterator = IndexOfHouse(farmHouseModel);
+                if (iterator >= 0)
                 {
                     FarmHouseList[iterator] = farmHouseModel;
                     FarmHouseList = new ObservableCollection<FarmHouseModel>(FarmHouseList.OrderBy(c => c.HouseName).ToList());
