@@ -63,8 +63,7 @@ namespace PoutryApps.ViewModels.WaterQuality
 
         void OnFarmHouseSelected(object sender, EventArgs e)
         {
-            // Another house's readings start from the first page.
-            this.WaterQualities.Clear();
+            // Another house's readings start from the first page, as a refresh does.
             this.OnRefresh();
         }
 
